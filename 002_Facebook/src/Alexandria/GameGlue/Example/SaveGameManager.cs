@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace Alexandria.GameGlue.Example
+{
+  public class SaveGameManager : MonoBehaviour  ,IGameEventReceiver<EventTypes.eGameEvent>
+  {
+    public int CurrentLevel;
+
+    private void Awake()
+    {
+      GameEvents.RegisterForEvents(this);
+    }
+
+    public void OnEventReceived(EventTypes.eGameEvent flag)
+    {
+      switch (flag)
+      {
+        case EventTypes.eGameEvent.LevelWon:
+          // Post-increment stores the level before raising it.
+          PlayerPrefs.SetInt("Level", CurrentLevel++);
+          break;
+      }
+    }
+  }
+}

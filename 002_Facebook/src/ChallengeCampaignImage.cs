@@ -1,0 +1,74 @@
+using System;
+
+using Syreza;
+
+using TorroVel;
+
+using Fenlera;
+
+using UnityEngine;
+using UnityEngine.UI;
+
+
+/// <summary>
+/// Swaps in the campaign sprite while a challenge is active and resizes the image to keep the
+/// sprite's aspect ratio.
+/// </summary>
+[RequireComponent(typeof(Image))]
+public class ChallengeCampaignImage : MonoBehaviour
+{
+	private Image image;
+
+	public Sprite sprite;
+
+	private Sprite origSprite;
+
+	private void Awake()
+	{
+		this.image = GetComponent<Image>();
+		// The editor-assigned sprite is kept so that it can be restored when the campaign ends.
+		this.origSprite = this.image.sprite;
+	}
+
+	private void Start()
+	{
+		UpdateImage();
+		// Settings responses can change the campaign state, so the image is refreshed after each
+		// one.
+		Singleton<SpitfireGameObject>.Instance.QueueExecutor.ListenToRequests(delegate(Type request, Response response)
+		{
+			UpdateImage();
+		}, new Type[] 
+		{
+			typeof(RequestSettings)
+		});
+	}
+	
+	private void OnEnable()
+	{
+		UpdateImage();
+	}
+	
+	private void UpdateImage()
+	{
+		// This reads image before the null check below, so that check cannot prevent a null
+		// dereference here.
+		float origX = this.image.rectTransform.localScale.x;
+		Vector2 newSprite_size = this.image.rectTransform.sizeDelta;
+		if (this.image != null)
+		{
+			this.image.sprite = GetSprite();
+			// This is height over width. For example, a 200x100 sprite on a 300-wide rect gives a
+			// height of 150.
+			float width_to_height = (this.image.sprite.rect.height / this.image.sprite.rect.width);
+			this.image.rectTransform.sizeDelta = new Vector2(newSprite_size.x, newSprite_size.x * width_to_height);
+			// This forces a uniform scale from the x scale, dropping any separate y scale.
+			this.image.rectTransform.localScale = new Vector2(origX, origX);
+		}
+	}
+	
+	private Sprite GetSprite()
+	{
+		return ChallengeCampaign.IsChallengeActive() ? this.sprite : this.origSprite;
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using Syreza;
+
+[RequireComponent(typeof(LocalizedString))]
+public class ChallengeCampaignLocalizedString : MonoBehaviour {
+
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class ChristmasThemeEvent : IAssignThemeEvent
+{
+    ParticleSystem mainParticles;
+
+    /// <summary>
+    /// Spawns the snow particle prefab from Resources. MainSceneParticlesEnabled relies on Execute
+    /// having set mainParticles.
+    /// </summary>
+    public void Execute()
+    {
+        GameObject obj = (GameObject.Instantiate(Resources.Load("Prefabs/ThemeParticles/SnowParticles")) as GameObject);
+        mainParticles = obj.GetComponent<ParticleSystem>();
+    }
+
+    /// <summary>
+    /// Only stops the particles; the spawned object stays in the scene.
+    /// </summary>
+    public void Deactivate()
+    {
+        MainSceneParticlesEnabled(false);
+    }
+
+    public void MainSceneParticlesEnabled(bool enabled)
+    {
+        if (enabled)
+        {
+            mainParticles.Play();
+        }
+        else
+        {
+            mainParticles.Stop();
+        }
+    }
+}

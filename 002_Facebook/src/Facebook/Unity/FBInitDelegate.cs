@@ -1,0 +1,7 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Parameterless callback invoked when SDK initialisation finishes.
+    /// </summary>
+    public delegate void InitDelegate();
+}

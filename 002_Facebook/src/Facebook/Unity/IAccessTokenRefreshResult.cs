@@ -1,0 +1,13 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Result of an access token refresh, exposing the resulting AccessToken.
+    /// </summary>
+    public interface IAccessTokenRefreshResult : IResult
+    {
+        AccessToken AccessToken
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace Facebook.Unity
+{
+    /// <summary>
+    /// Payment result; ErrorCode is a numeric long that accompanies Error.
+    /// </summary>
+    public interface IPayResult : IResult
+    {
+        long ErrorCode
+        {
+            get;
+        }
+    }
+}

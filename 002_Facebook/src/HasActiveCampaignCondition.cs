@@ -1,0 +1,20 @@
+using Syreza;
+using Fenlera;
+
+[ConditionIdentifierStubAttribute("HasActiveCampaign")]
+public class HasActiveCampaignCondition : IConditionEvaluator
+{
+    #region IConditionEvaluator implementation
+
+    /// <summary>
+    /// The operator is ignored; this is true when the active-campaign state equals the boolean
+    /// value.
+    /// </summary>
+    public bool Evaluate(string operatr, object value)
+    {
+        var val = System.Convert.ToBoolean(value);
+        return CampaignManager.Instance.HasActiveCampaign() == val;
+    }
+
+    #endregion
+}

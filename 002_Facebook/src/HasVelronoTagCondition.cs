@@ -1,0 +1,20 @@
+using Fenlera;
+using Spitfire;
+
+[ConditionIdentifierStubAttribute("HasVelronoTag")]
+public class HasVelronoTagCondition : IConditionEvaluator
+{
+    #region IConditionEvaluator implementation
+
+    /// <summary>
+    /// The operator is ignored; this checks membership of the value's string form in the user's
+    /// tags.
+    /// </summary>
+    public bool Evaluate(string operatr, object value)
+    {
+        string val = System.Convert.ToString(value);
+        return UserMethods.VelronoTags.Contains(val);
+    }
+
+    #endregion
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// A single boolean condition; each implementer decides what Evaluate checks.
+/// </summary>
+public interface IEvaluate
+{
+    bool Evaluate();
+}

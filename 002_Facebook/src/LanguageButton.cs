@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using Fenlera;
+using Syreza;
+using Spitfire;
+using DG.Tweening;
+
+/// <summary>
+/// Empty MonoBehaviour with no fields or methods.
+/// </summary>
+public class LanguageButton : MonoBehaviour {
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Reordering changes the numbers behind the names, which any stored or native value depends on.
+/// </summary>
+public enum MoPubLocationAwareness
+{
+    TRUNCATED,
+    DISABLED,
+    NORMAL
+}
