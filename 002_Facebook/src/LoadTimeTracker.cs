@@ -66,13 +66,13 @@ public class LoadTimeTracker : MonoBehaviour
 		//have we played before?
 		if(PlayerPrefs.HasKey(FreshInstallLoadTimeKey) || PlayerPrefs.GetInt(FreshInstallLoadTimeKey, 0) == 1)
 		{
-			Spitfire.VelronoEvents.LogCustomEvent("GameLoadTime", trackVarsTimeToLoad);
+			VelronoEvents.LogCustomEvent("GameLoadTime", trackVarsTimeToLoad);
 		}
 		else //first time
 		{
 			// The flag is set so only the first completed load is logged as a fresh install.
 			PlayerPrefs.SetInt(FreshInstallLoadTimeKey, 1);
-			Spitfire.VelronoEvents.LogCustomEvent("FreshInstallGameLoadTime", trackVarsTimeToLoad);
+			VelronoEvents.LogCustomEvent("FreshInstallGameLoadTime", trackVarsTimeToLoad);
 		}
 		
 		return _timeToLoad;

@@ -101,7 +101,7 @@ public class Localization : Singleton<Localization>, ILoadableSystem {
         // Clear only runs after a successful read.
         if (xmlFile == null || xmlFile.text.IsNullOrEmpty())
         {
-            Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiError, string.Format("localisation_null_textasset_{0}", filename));
+            VelronoEvents.LogEvent(VelronoEventType.GuiError, string.Format("localisation_null_textasset_{0}", filename));
             Debug.LogError(string.Format("[Localisation] Loading XML at {0} FAILED", filename));
             return;
         }

@@ -97,7 +97,7 @@ public class SherlockTracking
         };
         
         // Each cross-promo event goes to both Velrono and Answers with the same options.
-        Spitfire.VelronoEvents.LogCustomEvent("CrossPromoPopupShown",customOptions);
+        VelronoEvents.LogCustomEvent("CrossPromoPopupShown",customOptions);
         Fabric.Answers.Answers.LogCustom("CrossPromoPopupShown", customOptions);
     }
     
@@ -108,7 +108,7 @@ public class SherlockTracking
             {"GameID", gameId}
         };
         
-        Spitfire.VelronoEvents.LogCustomEvent("AcceptedCrossPromo",customOptions);
+        VelronoEvents.LogCustomEvent("AcceptedCrossPromo",customOptions);
         Fabric.Answers.Answers.LogCustom("AcceptedCrossPromo", customOptions);
     }
     
@@ -119,7 +119,7 @@ public class SherlockTracking
             {"GameID", gameId}
         };
         
-        Spitfire.VelronoEvents.LogCustomEvent("RefusedCrossPromo",customOptions);
+        VelronoEvents.LogCustomEvent("RefusedCrossPromo",customOptions);
         Fabric.Answers.Answers.LogCustom("RefusedCrossPromo", customOptions);
     }
 

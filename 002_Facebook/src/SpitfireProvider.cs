@@ -1,8 +1,9 @@
 using System;
+using Fenlera;
 using TorroVel;
 using UnityEngine;
 
-public abstract class SpitfireProvider : MonoBehaviour
+public abstract class SpitfireProvider : Singleton<SpitfireProvider>
 {
   public QueueExecutor QueueExecutor { get; protected set; }
   public IPersistence Persistence { get; protected set; }
@@ -15,6 +16,28 @@ public abstract class SpitfireProvider : MonoBehaviour
 
   protected SpitfireProvider() : base()
   {
+  }
+
+  /// <summary>
+  /// The backend's client parts are made when the component wakes, so others can listen from
+  /// their Start; the player signs in with this device on start.
+  /// </summary>
+  protected virtual void Awake()
+  {
+    Persistence = new FilePersistence(Application.persistentDataPath + "/spitfire/", new byte[32]);
+    QueueExecutor = new QueueExecutor(Persistence);
+    UserMethods = new UserMethods(QueueExecutor, Persistence);
+    Commerce = new CommerceMethods(QueueExecutor);
+    Common = new CommonMethods(QueueExecutor);
+    WordBrainMethods = new WordBrainMethods();
+    VelronoEvents = new VelronoEvents();
+    ShareTheLove = new ShareTheLoveMethods();
+    SetupListeners();
+  }
+
+  protected virtual void Start()
+  {
+    UserMethods.Login();
   }
 
   public virtual bool IsSupportedOnPlatform()

@@ -1,5 +1,6 @@
 using TorroVel;
 using Spitfire;
+using QueueExecutor = Spitfire.QueueExecutor;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +10,7 @@ public class VelronoEvents
 
     public VelronoEvents() { }
 
-    public void LogEvent(RequestReceiver <EventResponse> receiver, VelronoEventType eventId, string screen = "", string element = "", string value = "")
+    public static void LogEvent(RequestReceiver <EventResponse> receiver, VelronoEventType eventId, string screen = "", string element = "", string value = "")
     {
 
         // The line's field order must match the Header string below; values are joined raw, so a
@@ -29,7 +30,7 @@ public class VelronoEvents
     /// <summary>
     /// Same single-event request as above, queued without a receiver.
     /// </summary>
-    public void LogEvent(VelronoEventType eventId, string screen = "", string element = "", string value = "")
+    public static void LogEvent(VelronoEventType eventId, string screen = "", string element = "", string value = "")
     {
         string completeEvent = string.Format("{0},{1},{2},{3},{4}", Utils.GetEpochTimestamp(), (int)eventId, screen, element, value);
 
@@ -40,12 +41,12 @@ public class VelronoEvents
         QueueExecutor.QueueRequest(request);
     }
     
-    public void LogCustomEvent(string eventName, TrackVars trackVars)
+    public static void LogCustomEvent(string eventName, TrackVars trackVars)
     {
         // Each call queues its own request.
         QueueExecutor.QueueRequest(new RequestRegisterCustomEvent() { eventName = eventName }.TrackVars(trackVars));
     }
-    public void LogCustomEvent(string eventName, Dictionary<string, object> trackVars)
+    public static void LogCustomEvent(string eventName, Dictionary<string, object> trackVars)
     {
         var request = new RequestRegisterCustomEvent();
         request.eventName = eventName;

@@ -137,6 +137,15 @@ namespace ObvoTec
         }
 
         /// <summary>
+        /// The saved counters of the placement's interval; null without such a placement or interval.
+        /// </summary>
+        public AdInterval GetPlacementInterval(string placement)
+        {
+            var placementInfo = GetPlacement(placement);
+            return placementInfo == null ? null : GetAdInterval(placementInfo.IntervalId);
+        }
+
+        /// <summary>
         /// Each call with tick true advances the interval counters even when the answer is false,
         /// so callers that only peek must pass false.
         /// </summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Fenlera;
 using Spitfire;
 using TorroVel;
+using UserMethods = Spitfire.UserMethods;
 
 namespace Syreza
 {

@@ -1,0 +1,104 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Fenlera;
+using GameServer;
+using UnityEngine;
+using Xunit;
+
+public class StartTests : GameStart
+{
+    [Fact]
+    public void BootsBehindTheSplashSignsInAndShowsTheMainMenu()
+    {
+        StartGame();
+
+        Assert.True(SystemLoader.Instance.IsInitialised());
+        Assert.Null(GameObject.Find("SplashView"));
+        Assert.Equal("MainMenu", NavigationManager.Instance.CurrentView.name);
+        Assert.True(Math.Abs((Syreza.MasterCommanderBase.Instance.ServerLocalTime - DateTime.Now).TotalMinutes) < 1);
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/readDynamicLevelDatabase");
+    }
+
+    private class FakeSystem : MonoBehaviour, ILoadableSystem
+    {
+        public static readonly List<string> Loaded = new List<string>();
+        public ILoadableSystem[] dependencies = new ILoadableSystem[0];
+        private bool m_loaded;
+
+        public bool IsLoaded() { return m_loaded; }
+        public void StartLoad() { Loaded.Add(name); m_loaded = true; }
+        public ILoadableSystem[] GetDependencies() { return dependencies; }
+    }
+
+    [Fact]
+    public void SystemLoaderStartsASystemOnlyAfterItsDependencies()
+    {
+        FakeSystem.Loaded.Clear();
+        var last = new GameObject("last").AddComponent<FakeSystem>();
+        var first = new GameObject("first").AddComponent<FakeSystem>();
+        var middle = new GameObject("middle").AddComponent<FakeSystem>();
+        last.dependencies = new ILoadableSystem[] { middle, first };
+        middle.dependencies = new ILoadableSystem[] { first };
+        foreach (var system in new[] { last, middle, first })
+        {
+            SystemLoader.Instance.RegisterLoadable(system, system.name);
+        }
+        Assert.False(SystemLoader.Instance.IsInitialised());
+
+        SystemLoader.Instance.LoadSystems();
+        Assert.True(Engine.RunUntil(() => SystemLoader.Instance.IsInitialised(), 1f));
+
+        Assert.Equal(new[] { "first", "middle", "last" }, FakeSystem.Loaded);
+    }
+
+    [Fact]
+    public void SignInSetsTheSessionReplaysQueuedEventsAndReadsStateAndSettings()
+    {
+        StartGame();
+        Engine.Run(0.5f);
+
+        var signIn = Server.Received.FindIndex(request => request.Path.StartsWith("user/"));
+        var appStart = Server.Received.FindIndex(request => request.Path == "game/syreza/events");
+        var state = Server.Received.FindIndex(request => request.Path == "game/syreza/state");
+        Assert.True(signIn >= 0 && appStart > signIn && state > signIn);
+        Assert.True(Server.Received[state].UserId > 0);
+        Assert.True(Spitfire.Common.HasProperty("DCIsEnabled"));
+        // The sync indicator showed for the sign-in and hid on the state reply.
+        Assert.False(GameObject.Find("ServerSyncIndicator").transform.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ASecondStartFindsTheSavedPropertiesAndTheSameUser()
+    {
+        StartGame();
+        long userId = Spitfire.UserMethods.Player.userId;
+        UserProperties.Instance.settings.language = "de";
+        UserProperties.Instance.playerProgress.currentPack = 2;
+        UserProperties.Instance.Save();
+
+        Restart();
+
+        Assert.Equal("de", Localization.Instance.language.value);
+        Assert.Equal(2, UserProperties.Instance.playerProgress.GetCurrentPack());
+        Assert.Equal(userId, Spitfire.UserMethods.Player.userId);
+    }
+
+    [Fact]
+    public void AttendanceCountsDaysInARowAndReportsABrokenStreak()
+    {
+        UserBehaviour.UpdateUserAttendance();
+        UserBehaviour.UpdateUserAttendance();
+        Assert.False(PlayerPrefs.HasKey("playerprefs_DaysInARow"));
+
+        PlayerPrefs.SetString("playerprefs_LastLaunchDate", DateTime.Today.AddDays(-1).ToShortDateString());
+        UserBehaviour.UpdateUserAttendance();
+        Assert.Equal(1, PlayerPrefs.GetInt("playerprefs_DaysInARow", 0));
+
+        Fabric.Answers.Answers.Logged.Clear();
+        PlayerPrefs.SetString("playerprefs_LastLaunchDate", DateTime.Today.AddDays(-3).ToShortDateString());
+        UserBehaviour.UpdateUserAttendance();
+        Assert.Equal(0, PlayerPrefs.GetInt("playerprefs_DaysInARow", -1));
+        Assert.Contains(Fabric.Answers.Answers.Logged, logged => logged.Name == "Day_Streak");
+    }
+}
