@@ -69,6 +69,24 @@ public class StartTests : GameStart
     }
 
     [Fact]
+    public void ResumeSendsAppStartAndALanguageChangeReadsItsDynamicLevels()
+    {
+        StartGame();
+        Engine.Run(0.5f);
+        Server.Received.Clear();
+
+        Engine.Pause(true);
+        Engine.Pause(false);
+        Localization.Instance.SetLanguage("de");
+        Engine.Run(0.5f);
+
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/events");
+        // Settings were read at sign-in, less than an hour ago.
+        Assert.DoesNotContain(Server.Received, request => request.Path == "common/settings");
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/readDynamicLevelDatabase" && request.Json.Contains("\"de\""));
+    }
+
+    [Fact]
     public void ASecondStartFindsTheSavedPropertiesAndTheSameUser()
     {
         StartGame();
