@@ -115,6 +115,14 @@ public class AdManager : Singleton<AdManager>
         AdSupport.Interstitial.Show(new[] { InterstitialPlacementName(boardHeight) });
     }
 
+    /// <summary>
+    /// Loaded, without asking the caps.
+    /// </summary>
+    public bool IsInterstitialReady(int boardHeight)
+    {
+        return AdSupport.Interstitial.IsReady(InterstitialPlacementName(boardHeight));
+    }
+
     private static string InterstitialPlacementName(int boardHeight)
     {
         return "Board" + boardHeight;

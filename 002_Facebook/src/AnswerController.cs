@@ -1,4 +1,3 @@
-using Com.DalsaRex.MadsatWordManager.Models;
 using DG.Tweening;
 using Fenlera;
 using PathologicalGames;

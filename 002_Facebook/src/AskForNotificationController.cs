@@ -28,7 +28,7 @@ public class AskForNotificationController : MonoBehaviour
 		}
 	}
 
-	private void TryShowAlert()
+	public void TryShowAlert()
 	{
 		AskToEnableNotificationsConfig config = AskToEnableNotificationsConfig.GetConfig();
 		// The config decides frequency; each shown prompt schedules the next retry.

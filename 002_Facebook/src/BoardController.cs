@@ -5,7 +5,6 @@ using DG.Tweening;
 using UnityEngine;
 using Syreza;
 using Fenlera;
-using Language;
 using UnityEngine.UI;
 using System.Linq;
 using UnityEngine.Assertions;

@@ -35,7 +35,7 @@ public class ChallengeCampaignImage : MonoBehaviour
 		UpdateImage();
 		// Settings responses can change the campaign state, so the image is refreshed after each
 		// one.
-		Singleton<SpitfireGameObject>.Instance.QueueExecutor.ListenToRequests(delegate(Type request, Response response)
+		Singleton<SpitfireProvider>.Instance.QueueExecutor.ListenToRequests(delegate(Type request, Response response)
 		{
 			UpdateImage();
 		}, new Type[] 

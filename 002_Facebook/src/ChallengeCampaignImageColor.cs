@@ -33,7 +33,7 @@ public class ChallengeCampaignImageColor : MonoBehaviour
 		UpdateColor();
 		// The colour is refreshed after every settings response, since that response can change
 		// the campaign state.
-		Singleton<SpitfireGameObject>.Instance.QueueExecutor.ListenToRequests(delegate(Type request, Response response)
+		Singleton<SpitfireProvider>.Instance.QueueExecutor.ListenToRequests(delegate(Type request, Response response)
 		{
 			UpdateColor();
 		}, new Type[] 

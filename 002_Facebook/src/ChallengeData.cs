@@ -22,11 +22,23 @@ public class ChallengeData
 	[JsonProperty]
 	private List<int> m_stampsGivenByLevel;
 
+	[JsonProperty]
+	private List<int> m_hintsGivenByStamps;
+
+	[JsonIgnore] public string Language { get { return language; } }
+	[JsonIgnore] public int Day { get { return day; } }
+	[JsonIgnore] public List<ServerBoardModel> Boards { get { return boards; } }
+	[JsonIgnore] public List<bool> CompletedBoards { get { return completedBoards; } }
+	[JsonIgnore] public List<UsedHint> UsedHints { get { return usedHints; } }
+	[JsonIgnore] public List<int> StampsGivenByLevel { get { return m_stampsGivenByLevel; } }
+	[JsonIgnore] public List<int> HintsGivenByStamps { get { return m_hintsGivenByStamps; } }
+
 	public ChallengeData() { }
 
 	public ChallengeData(DailyBoardsResponse dailyBoardsResponse)
 	{
 		m_stampsGivenByLevel = dailyBoardsResponse.StampsGivenByLevel;
+		m_hintsGivenByStamps = dailyBoardsResponse.HintsGivenByStamps;
 		language = dailyBoardsResponse.Language;
 		day = dailyBoardsResponse.Day;
 		boards = dailyBoardsResponse.Boards;

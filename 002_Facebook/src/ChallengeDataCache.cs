@@ -2,6 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 
 using Fenlera;
+using Newtonsoft.Json;
 
 
 public class ChallengeDataCache
@@ -80,6 +81,40 @@ public class ChallengeDataCache
 		}
 
 		return data;
+	}
+
+	/// <summary>
+	/// Today's challenge in the current language, or null (logged) when it is not cached.
+	/// </summary>
+	[JsonIgnore]
+	public ChallengeData CurrentChallenge
+	{
+		get { return GetCurrentChallenge(); }
+	}
+
+	[JsonIgnore]
+	public bool IsCurrentChallengeActive
+	{
+		get { return HasChallenge(Singleton<Localization>.Instance.language.value, System.DateTime.Now.DayOfYear); }
+	}
+
+	/// <summary>
+	/// Whether today's challenge has been shown to the player; set once the challenge screen shows.
+	/// </summary>
+	[JsonIgnore]
+	public bool IsCurrentChallengePresented
+	{
+		get { return IsCurrentChallengeActive && m_presentedChallenge == CurrentChallengeKey(); }
+		set { m_presentedChallenge = value ? CurrentChallengeKey() : null; }
+	}
+
+	// "<language>_<day>" of the last challenge shown.
+	[JsonProperty]
+	private string m_presentedChallenge;
+
+	private static string CurrentChallengeKey()
+	{
+		return Singleton<Localization>.Instance.language.value + "_" + System.DateTime.Now.DayOfYear;
 	}
 
 	// Retruns true if updated

@@ -4,6 +4,8 @@ using UnityEngine;
 using Spitfire;
 using Syreza;
 using TorroVel;
+using UserMethods = Spitfire.UserMethods;
+using WordBrainMethods = Spitfire.WordBrainMethods;
 
 /// <summary>
 /// Holds the daily challenge for the current language in an encrypted file cache, tracks completed
@@ -18,7 +20,7 @@ public class ChallengeDataManager : MonoBehaviour
 	public delegate void StampsConvertedEventHandler(int hintCount);
 	public event StampsConvertedEventHandler StampsConverted;
 
-	private static byte[] sharedKey = TorroVel.Encryption.StringToByteArray("SHARED_KEY_HEX_PLACEHOLDER");
+	private static byte[] sharedKey = TorroVel.Encryption.StringToByteArray("0000000000000000000000000000000000000000000000000000000000000000");
 	
 
 	private const string PersistenceKey_ChallengeData = "daily_boards";
@@ -114,11 +116,11 @@ public class ChallengeDataManager : MonoBehaviour
 			// got response...
 			if (response != null)
 			{
-				Debug.Log("+ + + + GetDailyBoards day = " + response.day + " [" + DateTime.Now.DayOfYear + "]");
+				Debug.Log("+ + + + GetDailyBoards day = " + response.Day + " [" + DateTime.Now.DayOfYear + "]");
 
 				// The cache stores the fetched day; listeners are told only after it has been
 				// saved.
-				challengeCache.AddChallenge(new ChallengeData(response));
+				challengeCache.AddChallenge(response);
 				saveChallengeDataCache(challengeCache);
 
 				if (Debug.isDebugBuild)
@@ -130,7 +132,7 @@ public class ChallengeDataManager : MonoBehaviour
 				// notify listeners that daily boards have been updated
 				var tempEvent = ChallengeUpdated;
 				if (tempEvent != null)
-					tempEvent(response.language);
+					tempEvent(response.Language);
 			}
 		});
 	}
@@ -296,7 +298,7 @@ public class ChallengeDataManager : MonoBehaviour
 			Fenlera.UserPropertiesBase<UserProperties>.Instance.playerProgress.stamps += rewardedLevelData.numStamps;
 			Fenlera.UserPropertiesBase<UserProperties>.Instance.Save();
 
-			UserMethods.GiveStamps(rewardedLevelData.numStamps, motherLevel, levelIndex, localisation.language.value);
+			WordBrainMethods.DepositStamps(rewardedLevelData.numStamps, levelIndex, motherLevel, localisation.language.value);
 
 			// convert to hints if needed
 			ConvertStamps();
@@ -361,8 +363,8 @@ public class ChallengeDataManager : MonoBehaviour
 		}
 		
 		ChallengeLevelData levelData = new ChallengeLevelData();
-		levelData.board = challengeData.Boards[levelIndex].board;
-		levelData.words = challengeData.Boards[levelIndex].words.ToArray();
+		levelData.board = challengeData.Boards[levelIndex].Board;
+		levelData.words = challengeData.Boards[levelIndex].Words.ToArray();
 		levelData.locked = false;
 		levelData.numStamps = challengeData.StampsGivenByLevel[levelIndex];
 		levelData.challengeId = challengeData.Day;

@@ -15,7 +15,7 @@ public class ChallengeDataSource : MonoBehaviour, ITableViewDataSource {
 	[SerializeField]
 	private GameObject footerCellPrefab;
 
-	private TableViewCell footerCell;
+	private Tacticsoft.TableViewCell footerCell;
 	[SerializeField]
 	private TableView tableView;
 
@@ -51,11 +51,11 @@ public class ChallengeDataSource : MonoBehaviour, ITableViewDataSource {
 		return (challengeCellPrefab.transform as RectTransform).sizeDelta.y;
 	}
 
-	public TableViewCell GetCellForRowInTableView(TableView tableView, int row) {
+	public Tacticsoft.TableViewCell GetCellForRowInTableView(TableView tableView, int row) {
 		// The last row is always the footer, created once and reused.
 		if (row == GetNumberOfRowsForTableView (tableView) - 1) {
 			if (footerCell == null) {
-				footerCell = (Instantiate(footerCellPrefab) as GameObject).GetComponent<TableViewCell> ();
+				footerCell = (Instantiate(footerCellPrefab) as GameObject).GetComponent<Tacticsoft.TableViewCell> ();
 			}
 			footerCell.gameObject.SetActive(true);
 			return footerCell;
@@ -76,7 +76,7 @@ public class ChallengeDataSource : MonoBehaviour, ITableViewDataSource {
 		return cell;
 	}
 
-	public void Recycle(TableViewCell cell) {
+	public void Recycle(Tacticsoft.TableViewCell cell) {
 		if (cell == footerCell) {
 			// The footer is hidden rather than pooled, because it is kept for reuse.
 			cell.gameObject.SetActive(false);
@@ -91,7 +91,7 @@ public class ChallengeDataSource : MonoBehaviour, ITableViewDataSource {
 		}
 		// Clicks are checked again here, since the data may have become unready after the cell was
 		// set up.
-		GameController.OpenChallengeLevel (row);
+		WBGameController.OpenChallengeLevel (row);
 	}
 
 	private void OnWillShow() {

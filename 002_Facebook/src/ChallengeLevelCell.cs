@@ -12,7 +12,7 @@ using PathologicalGames;
 /// One row of the challenge table: board preview, size title, tick for a completed level and stamps
 /// still to earn.
 /// </summary>
-public class ChallengeLevelCell : TableViewCell
+public class ChallengeLevelCell : Tacticsoft.TableViewCell
 {
 
 	public Text title;
@@ -28,6 +28,9 @@ public class ChallengeLevelCell : TableViewCell
 	public GameObject stampPrefab;
 
 	private Action<int> dataSourceOnClick;
+
+	private int row;
+	private Action<int> onClick;
 
 	void Awake ()
 	{

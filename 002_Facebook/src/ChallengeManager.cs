@@ -6,6 +6,8 @@ using Fenlera;
 using Spitfire;
 using UniRx;
 using UnityEngine;
+using UserMethods = Spitfire.UserMethods;
+using WordBrainMethods = Spitfire.WordBrainMethods;
 
 public class ChallengeManager : Singleton<ChallengeManager>, ILevelManager, ILoadableSystem
 {
@@ -457,7 +459,7 @@ public class ChallengeManager : Singleton<ChallengeManager>, ILevelManager, ILoa
         if (challenge == null)
         {
             Debug.LogError("ChallengeData is null");
-            Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiError, "challenge_manager_null_data");
+            VelronoEvents.LogEvent(VelronoEventType.GuiError, "challenge_manager_null_data");
             return null;
         }
         

@@ -67,7 +67,7 @@ public class ChallengeViewController : MonoBehaviour
 
 		// Reload list and card whenever a settings request completes; null checks guard against
 		// this object being destroyed while the listener is still registered.
-		Singleton<SpitfireGameObject>.Instance.QueueExecutor.ListenToRequests((Type request, TorroVel.Response response) =>
+		Singleton<SpitfireProvider>.Instance.QueueExecutor.ListenToRequests((Type request, TorroVel.Response response) =>
 		{
 			if (this.tableView != null)
 			{

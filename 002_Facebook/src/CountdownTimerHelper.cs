@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class CountdownTimerHelper {
 
-	public static UniRx.IObservable<long> TimerFromDateTime(DateTime dueTime) {
+	public static IObservable<long> TimerFromDateTime(DateTime dueTime) {
 		Debug.Log("[Countdown] Scheduling timer for " + dueTime);
 		// Compare to now.
 		var totalSeconds = (int)(dueTime - DateTime.Now).TotalSeconds;

@@ -73,7 +73,8 @@ public class CreatePuzzleController : MonoBehaviour
 	private void Awake()
 	{
 		viewController = GetComponent<ViewController>();
-		activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+		if (Application.platform == RuntimePlatform.Android)
+			activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
 	}
 
 	private void Start()
@@ -647,11 +648,14 @@ public class CreatePuzzleController : MonoBehaviour
 	/// </summary>
 	public void ShowKeyboard()
 	{
+		// Only Android has the native keyboard.
+		if (Application.platform != RuntimePlatform.Android) return;
 		activity.Call("showKeyboard", 70, wordInputField.text, Singleton<Localization>.Instance.language.value, "CreatePuzzleView", "TextUpdated","Advance");
 	}
 
 	public void HideKeyboard()
 	{
+		if (Application.platform != RuntimePlatform.Android) return;
 		AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
 		activity.Call("hideKeyboard");
 	}

@@ -1,6 +1,5 @@
 using Syreza;
 using Fenlera;
-using Fenlera.Ads;
 
 [ConditionIdentifierStubAttribute("CurrentLevel")]
 public class CurrentLevelCondition : IConditionEvaluator

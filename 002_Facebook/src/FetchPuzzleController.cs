@@ -139,6 +139,8 @@ public class FetchPuzzleController : MonoBehaviour
 
 	public void ShowKeyboard()
 	{
+		// Only Android has the native keyboard.
+		if (Application.platform != RuntimePlatform.Android) return;
 		AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
 		// The native keyboard caps the code at maxCodeLength and calls back TextUpdated and
 		// FetchPuzzle by these names.
@@ -147,6 +149,7 @@ public class FetchPuzzleController : MonoBehaviour
 
 	public void HideKeyboard()
 	{
+		if (Application.platform != RuntimePlatform.Android) return;
 		AndroidJavaObject activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
 		activity.Call("hideKeyboard");
 		Debug.Log("Unity-HideKeyboard()");

@@ -9,7 +9,7 @@ public class FirebaseMessagingInitializer : Singleton<FirebaseMessagingInitializ
 	private IEnumerator Start()
 	{
 		// Wait for Spitfire to load before listening for login responses.
-		while (!Singleton<Spitfire>.Instance.IsLoaded()) {
+		while (!Singleton<SpitfireProvider>.Instance.IsLoaded()) {
 			yield return null;	
 		}				
 

@@ -17,7 +17,7 @@ public class FriendReferralListener : MonoBehaviour
     IEnumerator Start()
     {
         // Subscribes only once the service reports it is loaded.
-        while (!Singleton<Spitfire>.Instance.IsLoaded())
+        while (!Singleton<SpitfireProvider>.Instance.IsLoaded())
         {
             yield return null;
         }

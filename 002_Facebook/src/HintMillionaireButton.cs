@@ -97,7 +97,7 @@ public class HintMillionaireButton : CustomActivator
 
     public override void Show(float? delay, Action callback)
     {
-        Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiShown, ButtonEventName, string.Empty, string.Empty);
+        VelronoEvents.LogEvent(VelronoEventType.GuiShown, ButtonEventName, string.Empty, string.Empty);
 
         // DOKill stops a Show or Hide tween that is still running, so two scale tweens never fight
         // and a late Hide completion cannot deactivate a button that is now shown.
@@ -114,7 +114,7 @@ public class HintMillionaireButton : CustomActivator
 
     public override void Hide(float? delay, Action callback)
     {
-        Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiLeft, ButtonEventName, string.Empty, string.Empty);
+        VelronoEvents.LogEvent(VelronoEventType.GuiLeft, ButtonEventName, string.Empty, string.Empty);
 
         transform.DOKill();
         transform.DOScale(0, 0.3f).SetEase(Ease.InExpo).OnComplete(() =>

@@ -119,7 +119,7 @@ public class HintMillionaireCongratulationsAlertView : ChoiceAlertViewNew
             // ambiguous.
             var eventValue = m_nameNativeInputField.text + "|" + m_emailNativeInputField.text;
 
-            Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "100MUserData", eventValue, m_messageNativeInputField.text);
+            VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "100MUserData", eventValue, m_messageNativeInputField.text);
 
             SaveUserData();
 

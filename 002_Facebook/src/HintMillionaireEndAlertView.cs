@@ -33,13 +33,13 @@ public class HintMillionaireEndAlertView : ChoiceAlertViewNew
     {
         // The event is logged before opening the page, so the tap is still recorded if the app
         // leaves the foreground.
-        Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FollowEventName, "FacebookButton", string.Empty);
+        VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FollowEventName, "FacebookButton", string.Empty);
         SocialManager.OpenFacebookPage();
     }
 
     public void OpenTwitterPage()
     {
-        Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FollowEventName, "TwitterButton", string.Empty);
+        VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FollowEventName, "TwitterButton", string.Empty);
         SocialManager.OpenTwitterPage();
     }
 }

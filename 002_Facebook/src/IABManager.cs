@@ -40,6 +40,8 @@ public abstract class IABManager : MonoBehaviour
 	protected abstract void ConsumePurchaseFailedEvent(string error);
 	protected abstract void QueryInventorySuccess(List<Purchase> nonConsumablePurchases);
 	protected abstract void BillingSupported();
+	protected virtual void PurchaseRequestedEvent(string sku) { }
+	protected virtual void PurchasePendingEvent(Purchase purchase) { }
 
 	private void RegisterEvents() 
 	{
@@ -72,13 +74,13 @@ public abstract class IABManager : MonoBehaviour
 	/// Billing is only started on iOS and Android; elsewhere no events are registered and isInited
 	/// stays false.
 	/// </summary>
-	void Start()
+	public virtual void Start()
 	{
 		// Kept across scene loads so the store callbacks keep a live receiver.
 		DontDestroyOnLoad(this);
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android)
 		{
-			if(WordGenius.Environment.CurrentEnvironmentType == WordGenius.EnvironmentType.DEVELOPMENT) {
+			if(Syreza.Environment.CurrentEnvironmentType == Syreza.EnvironmentType.Development) {
 				OpenIAB.enableDebugLogging(true);
 			}
 			
@@ -94,7 +96,7 @@ public abstract class IABManager : MonoBehaviour
 	/// <summary>
 	/// Calls OpenIAB to initialize, using the developer-defined options and product SKUs
 	/// </summary>
-	private void Init()
+	protected void Init()
 	{
 		// Guards against building the product list and calling OpenIAB.init twice.
 		if(!isInited) {

@@ -101,7 +101,7 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 		return (levelCellPrefab.transform as RectTransform).sizeDelta.y + 5;
 	}
 
-	public TableViewCell GetCellForRowInTableView (TableView tableView, int row)
+	public Tacticsoft.TableViewCell GetCellForRowInTableView (TableView tableView, int row)
 	{
 		// Cells come from the TableCells pool and go back to it in Recycle.
 		var obj = PoolManager.Pools ["TableCells"].Spawn (levelCellPrefab.transform);
@@ -119,7 +119,7 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 		return cell;
 	}
 
-	public void Recycle (TableViewCell cell)
+	public void Recycle (Tacticsoft.TableViewCell cell)
 	{
 		PoolManager.Pools ["TableCells"].Despawn (cell.transform);
 	}

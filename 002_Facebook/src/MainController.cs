@@ -43,7 +43,7 @@ public class MainController : MonoBehaviour {
 
     private void OpenFirstLevel()
     {
-        WBGameController.Open(LevelManager.Instance, 0);
+        WBGameController.Open(LevelManager.Instance, 0, 0);
     }
 
     public void PlayGame()
@@ -70,7 +70,7 @@ public class MainController : MonoBehaviour {
     {
         // generate a temporary session id for analytics tracking
         string sessionId = DateTime.Now.ToString();
-        Spitfire.VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "store_main", eventValue: sessionId);
+        VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "store_main", value: sessionId);
         StoreController.StoreSessionId = sessionId;
         StoreController.Open(StoreController.StoreType.All);
     }

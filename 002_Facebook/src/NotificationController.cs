@@ -5,6 +5,7 @@ using Spitfire;
 using System.Text;
 
 using TorroVel;
+using UserMethods = Spitfire.UserMethods;
 
 /// <summary>
 /// Schedules local reminders for the daily challenge and rewarded videos, and keeps the server's
@@ -16,6 +17,19 @@ public class NotificationController : NotificationScheduler {
 
     private static readonly string TokenKey = "DeviceToken";
     private static readonly string FirebaseTokenKey = "FirebaseIOSToken";
+
+    /// <summary>
+    /// Offers the opt-in, as after a level or a reward, to a player who has not enabled
+    /// notifications.
+    /// </summary>
+    public void AskUserToEnableNotifications()
+    {
+        var asker = FindObjectOfType<AskForNotificationController>();
+        if (asker != null && !HasEnabledNotifications)
+        {
+            asker.TryShowAlert();
+        }
+    }
 
     public override void ScheduleNotifications()
     {
@@ -69,7 +83,7 @@ public class NotificationController : NotificationScheduler {
                 // A null or empty token is never registered or stored, so the next call tries
                 // again.
                 if (!deviceToken.IsNullOrEmpty() && existing != deviceToken) {
-                    (UserMethods as UserMethodsMobile).RegisterPushId(deviceToken);
+                    (Singleton<SpitfireProvider>.Instance.UserMethods as UserMethodsMobile).RegisterPushId(deviceToken);
                     // The token is saved only after the register call has returned, so if that
                     // call throws, nothing is saved and the token is retried later.
                     PlayerPrefs.SetString(TokenKey, deviceToken);

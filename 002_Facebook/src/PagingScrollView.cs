@@ -1,3 +1,4 @@
+using Fenlera;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

@@ -95,4 +95,33 @@ public class PlayerProgress
         m_usedHints[pack + "_" + level] = usedHints.ToString();
         hints--;
     }
+
+    /// <summary>
+    /// Counts a hint used in an old install on the word; the balance was carried over on its own,
+    /// and the levels are not kept per language here.
+    /// </summary>
+    public void UseHintOnLevelMigration(int pack, int level, int wordIndex, int wordCount, string language)
+    {
+        ParsedUsedHints usedHints = ParsedUsedHintsOnLevel(pack, level, wordCount);
+        usedHints.SetHintsForWordIndex(wordIndex, usedHints.GetHintsForWordIndex(wordIndex) + 1);
+        m_usedHints[pack + "_" + level] = usedHints.ToString();
+    }
+
+    /// <summary>
+    /// Takes the given progress only when it is further than the player's.
+    /// </summary>
+    public void SoftUpdateProgress(Progress progress)
+    {
+        if (progress.currentPack > currentPack
+            || (progress.currentPack == currentPack && progress.currentLevelInPack > currentLevelInPack))
+        {
+            currentPack = progress.currentPack;
+            currentLevelInPack = progress.currentLevelInPack;
+        }
+    }
+
+    public void SoftUpdateBrainSize(int size)
+    {
+        brainSize = System.Math.Max(brainSize, size);
+    }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Spitfire;
-using Spitfire.API.REST;
 
 
 public class PushNotificationsController

@@ -64,7 +64,7 @@ public class RandomBoardGenerator {
 			// The solver lists lengths longest first, so shuffling keeps word order from following
 			// length.
 			wordList = RandomizeList (wordList, random);
-			String board = BoardGenerator.generate(boardToGenerate, wordList.ToArray());
+			String board = BoardGenerator.Generate(boardToGenerate, boardToGenerate, null, wordList.ToArray()).GetKernal();
 			LevelData levelData = new LevelData();
 			levelData.board = board;
 			levelData.words = wordList.ToArray ();

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using TorroVel;
 using Spitfire;
+using QueueExecutor = Spitfire.QueueExecutor;
 
 /// <summary>
 /// Fires OnResponse after any login, Facebook login or register reply, without passing the

@@ -1,6 +1,7 @@
 using System;
 using TorroVel;
 using Spitfire;
+using QueueExecutor = Spitfire.QueueExecutor;
 using UnityEngine;
 using UnityEngine.Events;
 

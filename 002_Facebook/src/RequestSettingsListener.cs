@@ -2,13 +2,14 @@ using UnityEngine;
 using UnityEngine.Events;
 using TorroVel;
 using Spitfire;
+using QueueExecutor = Spitfire.QueueExecutor;
 
 /// <summary>
 /// Passes settings replies to OnResponse; the cast gives null when the response is not a Settings.
 /// </summary>
 public class RequestSettingsListener : MonoBehaviour {
 	[System.Serializable]
-	private class SettingsEvent : UnityEvent<Settings> {
+	private class SettingsEvent : UnityEvent<TorroVel.Settings> {
 	}
 
 	[SerializeField]
@@ -17,7 +18,7 @@ public class RequestSettingsListener : MonoBehaviour {
 	void Start ()
 	{
 		QueueExecutor.ListenToRequests (delegate(System.Type request, Response response) {
-			OnResponse.Invoke (response as Settings);
+			OnResponse.Invoke (response as TorroVel.Settings);
 		}, new System.Type[] {
 			typeof(RequestSettings)
 		});

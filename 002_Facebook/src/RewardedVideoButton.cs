@@ -124,7 +124,7 @@ public class RewardedVideoButton : MonoBehaviour
 
 				if (DateTime.Now >= dueTime) {
 					m_stateMachine.ChangeState(ButtonState.ReadyToWatch);
-					if (m_currentView.Screen == WBScreenType.MainMenu)
+					if (m_currentView.Screen == WBViewController.ScreenName.Main)
 						m_tooltip.Show();
 					else {
 						m_tooltip.Hide();
@@ -137,7 +137,7 @@ public class RewardedVideoButton : MonoBehaviour
 				}
 			} else {
 				m_stateMachine.ChangeState(ButtonState.ReadyToWatch);
-				if (m_currentView.Screen == WBScreenType.MainMenu)
+				if (m_currentView.Screen == WBViewController.ScreenName.Main)
 					m_tooltip.Show();
 				else {
 					m_tooltip.Hide();

@@ -3,6 +3,7 @@ using Alexandria;
 using TorroVel;
 using Fenlera;
 using Spitfire;
+using QueueExecutor = Spitfire.QueueExecutor;
 
 public class SaleBadgeEnableController : MonoBehaviour
 {

@@ -12,7 +12,7 @@ public class SettingIntValue : IntValue
         // A saved property wins; the inspector value is used only as a default.
         if (Spitfire.Common.HasProperty(_settingName))
         {
-            settingSaved = Spitfire.Common.GetProperty(_settingName);
+            settingSaved = System.Convert.ToInt32(Spitfire.Common.GetProperty(_settingName));
         }
         else
         {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Spitfire;
+using Fenlera;
 
 public class SettingsController : MonoBehaviour, IDisplayCycle
 {
@@ -21,6 +22,12 @@ public class SettingsController : MonoBehaviour, IDisplayCycle
 		}
 	}
 	
+	void Awake()
+	{
+		// The screen's ViewController tells this controller when the screen is about to show.
+		GetComponent<ViewController>().OnWillShow += OnWillShow;
+	}
+
 	public void Start() 
 	{
 		SetFlag();
@@ -56,13 +63,13 @@ public class SettingsController : MonoBehaviour, IDisplayCycle
 		                               System.Environment.NewLine, "Phone: ", SystemInfo.deviceModel, " ", SystemInfo.operatingSystem
 		);
 		// The support address comes from environment configuration.
-		string mailUrl =  WordGenius.Environment.GetParameterValue("support.email");
-		WordGenius.Social.Instance.EmailSupport(mailUrl, subjectName, message);
+		string mailUrl =  Syreza.Environment.Instance.SupportEmail;
+		Singleton<SocialManager>.Instance.EmailShare(subjectName, message, mailUrl);
 		
 	}
 
 	public void OpenRatePage() {
-		WordGenius.Social.Instance.RateApp();
+		Singleton<SocialManager>.Instance.OpenAppStorePage();
 	}
 
 	public void OpenLanguageView()

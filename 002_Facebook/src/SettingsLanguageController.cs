@@ -84,6 +84,29 @@ public class SettingsLanguageController : MonoBehaviour
         Singleton<NavigationManager>.Instance.Pop();
     }
 
+    /// <summary>
+    /// Opens the language view; its flag items fade in one after another.
+    /// </summary>
+    public void AnimateOpen()
+    {
+        Singleton<NavigationManager>.Instance.Push(viewController);
+        FlagItem[] flagItems = GetComponentsInChildren<FlagItem>();
+        for (int i = 0; i < flagItems.Length; i++)
+        {
+            flagItems[i].AnimateIn(i * FlagItem.animationDuration);
+        }
+    }
+
+    /// <summary>
+    /// Closes the language view; the chosen flag flies to the settings flag and sets its language
+    /// when it lands.
+    /// </summary>
+    public void AnimateClose(FlagItem chosenFlag)
+    {
+        chosenFlag.AnimateOut(flagDestinationTransform);
+        Close();
+    }
+
     void OnWillHide()
     {
         canvasGroup.blocksRaycasts = false;

@@ -10,8 +10,9 @@ public class Sharing : SingletonBehaviour
     protected override void OnAwake()
     {
         DontDestroyOnLoad(gameObject);
-        // Always uses the Android implementation, whatever the platform.
-        _sharing = new SharingAndroid();
+        // Each phone platform shares through its own native side; elsewhere nothing is shared.
+        _sharing = Application.platform == RuntimePlatform.Android ? new SharingAndroid()
+            : Application.platform == RuntimePlatform.IPhonePlayer ? (ISharing)new SharingApple() : new SharingStub();
     }
 
     public void ShareText(string text, Action<bool> callback = null)

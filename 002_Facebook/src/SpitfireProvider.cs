@@ -40,6 +40,14 @@ public abstract class SpitfireProvider : Singleton<SpitfireProvider>
     UserMethods.Login();
   }
 
+  /// <summary>
+  /// True once the player is signed in.
+  /// </summary>
+  public bool IsLoaded()
+  {
+    return UserMethods != null && UserMethods.IsLoggedIn;
+  }
+
   public virtual bool IsSupportedOnPlatform()
   {
     return false;

@@ -4,7 +4,7 @@ public class StoreABTestGameObjectDisabler : MonoBehaviour
 {
     bool HasReceivedClientProperties()
     {
-        return Spitfire.Common != null && Spitfire.Common.ClientProperties != null;
+        return Spitfire.Common.ClientProperties != null;
     }
 
     void OnEnable()

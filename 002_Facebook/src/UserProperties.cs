@@ -19,6 +19,11 @@ public class UserProperties : UserPropertiesBase<UserProperties>, ILoadableSyste
     public double GrossSpendUsd { get; set; }
     public bool IsOrganicInstall { get; set; }
     public bool TutorialDuringGameShown { get; set; }
+    public bool TutorialWelcomeShown { get; set; }
+    public bool TutorialMultipleWordsShown { get; set; }
+    public bool TutorialHintsShown { get; set; }
+    public bool TutorialHelpButtonShown { get; set; }
+    public bool TutorialBrokenBoardShown { get; set; }
 
     private void Awake()
     {
@@ -43,6 +48,11 @@ public class UserProperties : UserPropertiesBase<UserProperties>, ILoadableSyste
         // Players are organic until an attribution says otherwise.
         IsOrganicInstall = !node["nonOrganic"].AsBool;
         TutorialDuringGameShown = node["tutorialDuringGame"].AsBool;
+        TutorialWelcomeShown = node["tutorialWelcome"].AsBool;
+        TutorialMultipleWordsShown = node["tutorialMultipleWords"].AsBool;
+        TutorialHintsShown = node["tutorialHints"].AsBool;
+        TutorialHelpButtonShown = node["tutorialHelpButton"].AsBool;
+        TutorialBrokenBoardShown = node["tutorialBrokenBoard"].AsBool;
         m_loaded = true;
     }
 
@@ -52,6 +62,17 @@ public class UserProperties : UserPropertiesBase<UserProperties>, ILoadableSyste
     public bool IsNewPlayer
     {
         get { return playerProgress.currentPack == 0 && playerProgress.currentLevelInPack == 0; }
+    }
+
+    /// <summary>
+    /// Back to the first level of the first pack, with no hints used on any level. The hint
+    /// balance is kept: it is the player's currency, not progress.
+    /// </summary>
+    public void ResetProgress()
+    {
+        int hints = playerProgress.hints;
+        playerProgress = new PlayerProgress();
+        playerProgress.hints = hints;
     }
 
     public ILoadableSystem[] GetDependencies()
@@ -69,6 +90,11 @@ public class UserProperties : UserPropertiesBase<UserProperties>, ILoadableSyste
         node["grossSpendUsd"].AsDouble = GrossSpendUsd;
         node["nonOrganic"].AsBool = !IsOrganicInstall;
         node["tutorialDuringGame"].AsBool = TutorialDuringGameShown;
+        node["tutorialWelcome"].AsBool = TutorialWelcomeShown;
+        node["tutorialMultipleWords"].AsBool = TutorialMultipleWordsShown;
+        node["tutorialHints"].AsBool = TutorialHintsShown;
+        node["tutorialHelpButton"].AsBool = TutorialHelpButtonShown;
+        node["tutorialBrokenBoard"].AsBool = TutorialBrokenBoardShown;
         PlayerPrefs.SetString(PrefsKey, node.ToString());
         PlayerPrefs.Save();
     }

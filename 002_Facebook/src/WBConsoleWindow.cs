@@ -10,6 +10,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Alexandria;
 using Environment = Syreza.Environment;
+using UserMethods = Spitfire.UserMethods;
+using WordBrainMethods = Spitfire.WordBrainMethods;
 
 public class WBConsoleWindow : ConsoleWindow {
 
@@ -40,7 +42,7 @@ public class WBConsoleWindow : ConsoleWindow {
 
 		// A new CheckAds coroutine starts for every Settings message received, so several loops
 		// can run at once.
-		MessageBroker.Default.Receive<Settings>().Subscribe(settings => {
+		MessageBroker.Default.Receive<TorroVel.Settings>().Subscribe(settings => {
 			StartCoroutine(CheckAds());
         });
 	}

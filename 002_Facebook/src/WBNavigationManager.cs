@@ -23,7 +23,7 @@ public class WBNavigationManager : NavigationManager
         var wordbrainVC = pushedViewController as Syreza.WBViewController;
         if (wordbrainVC != null)
         {
-            if (wordbrainVC.Screen == Syreza.ViewType.MainMenu)
+            if (wordbrainVC.Screen == Syreza.WBViewController.ScreenName.Main)
             {
                 m_headerViewThemedGroup.ApplyTheme(CampaignManager.Instance.DefaultTheme());
             }

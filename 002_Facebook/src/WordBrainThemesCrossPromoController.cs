@@ -34,7 +34,7 @@ public class WordBrainThemesCrossPromoController : MonoBehaviour
 	}
 
 	void Show() {
-		Spitfire.VelronoEvents.LogEvent (Spitfire.Event.GuiShown, "X-PromoButton_WBT", string.Empty, string.Empty);
+		VelronoEvents.LogEvent (VelronoEventType.GuiShown, "X-PromoButton_WBT", string.Empty, string.Empty);
 		crossPromoButton.SetActive(true);
 		// Kills any running tween first, so an unfinished hide cannot deactivate the button after
 		// it has been shown.
@@ -63,7 +63,7 @@ public class WordBrainThemesCrossPromoController : MonoBehaviour
 			Application.OpenURL (WBT_URL);
 		}
 
-		Spitfire.VelronoEvents.LogEvent (Spitfire.Event.GuiInteraction, "X-PromoButton_WBT", "accept", action);
+		VelronoEvents.LogEvent (VelronoEventType.GuiInteraction, "X-PromoButton_WBT", "accept", action);
 		
 	}
     

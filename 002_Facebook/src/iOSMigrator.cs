@@ -119,7 +119,7 @@ public class iOSMigrator : MonoBehaviour {
 	private bool MigrateDisk () {
 		// A missing done flag reads as -1; the development environment ignores the flag so
 		// migration reruns every launch.
-		if ((PlayerPrefs.GetInt(migrationDiskDoneKey, -1) == -1) || Syreza.Environment.CurrentEnvironmentType == EnvironmentType.Develepment) {
+		if ((PlayerPrefs.GetInt(migrationDiskDoneKey, -1) == -1) || Syreza.Environment.CurrentEnvironmentType == EnvironmentType.Development) {
 			MigrateLanguageDisk();
 			MigrateHintsDisk();
 			MigrateProgressDisk();

@@ -233,3 +233,19 @@ namespace DG.Tweening
         }
     }
 }
+
+// The game imports this namespace of DOTween's but calls nothing in it.
+namespace DG.Tweening.Core.Easing
+{
+    public static class EaseManager { }
+}
+
+namespace DG.Tweening.Core
+{
+    public static class DOTweenComponent { }
+}
+
+namespace DG.Tweening.Plugins.Options
+{
+    public struct NoOptions { }
+}

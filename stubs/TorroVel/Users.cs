@@ -11,6 +11,8 @@ namespace TorroVel
         public long userId { get; set; }
         public string username { get; set; }
         public List<string> tags { get; set; }
+        /// <summary>The maker's other games the user has played; the stand-in server sends none.</summary>
+        public List<int> applications { get; set; }
     }
 
     public class SessionUser : User
@@ -64,7 +66,7 @@ namespace TorroVel
     }
 
     [API("user/state/read", description = "Reads the user's stored state; an error when none was written.")]
-    public class RequestReadUserState : Request<UserStateResponse>
+    public class ReadStateRequest : Request<UserStateResponse>
     {
     }
 
@@ -171,7 +173,7 @@ namespace TorroVel
 
         public void ReadUserState(RequestReceiver<UserStateResponse> receiver)
         {
-            executor.QueueRequest(new RequestReadUserState(), receiver);
+            executor.QueueRequest(new ReadStateRequest(), receiver);
         }
 
         public void WriteUserState(object state, RequestReceiver<UserStateResponse> receiver = null)

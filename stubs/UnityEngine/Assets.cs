@@ -161,6 +161,8 @@ namespace UnityEngine
         public Texture mainTexture { get; set; }
         public Material(string shaderName) { name = shaderName; }
         public Material(Material source) { name = source.name; color = source.color; mainTexture = source.mainTexture; }
+        readonly System.Collections.Generic.Dictionary<string, Texture> textures = new System.Collections.Generic.Dictionary<string, Texture>();
+        public void SetTexture(string propertyName, Texture texture) { textures[propertyName] = texture; if (propertyName == "_MainTex") mainTexture = texture; }
     }
 
     public sealed class AudioClip : Object

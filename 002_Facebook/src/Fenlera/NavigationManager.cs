@@ -23,8 +23,18 @@ namespace Fenlera
             get { return m_stack.Count > 0 ? m_stack[m_stack.Count - 1] : null; }
         }
 
+        /// <summary>
+        /// Every screen starts awake, as the scene holds them; all but the first are then put away.
+        /// </summary>
         private void Start()
         {
+            foreach (ViewController view in FindObjectsOfType<ViewController>())
+            {
+                if (view != m_initialView)
+                {
+                    view.gameObject.SetActive(false);
+                }
+            }
             if (m_initialView != null)
             {
                 Push(m_initialView);

@@ -12,6 +12,9 @@ namespace Fenlera
         [SerializeField]
         private bool m_isModal;
 
+        [SerializeField]
+        private bool m_useBackButton;
+
         public event Action OnWillShow;
         public event Action OnWillHide;
         public event Action OnShown;
@@ -21,6 +24,35 @@ namespace Fenlera
         public bool isModal
         {
             get { return m_isModal; }
+        }
+
+        public bool useBackButton
+        {
+            get { return m_useBackButton; }
+        }
+
+        /// <summary>
+        /// The screen on top of the navigation.
+        /// </summary>
+        public static ViewController activeViewController
+        {
+            get { return NavigationManager.Instance.CurrentView; }
+        }
+
+        /// <summary>
+        /// Back: a screen that handles it itself (the main menu asks to quit) gets it, any other
+        /// goes back to the screen beneath.
+        /// </summary>
+        public void PopViewOrCloseModal()
+        {
+            if (OnBackPressed != null)
+            {
+                OnBackPressed();
+            }
+            else
+            {
+                NavigationManager.Instance.Pop();
+            }
         }
 
         public void Show()

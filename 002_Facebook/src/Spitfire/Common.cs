@@ -24,6 +24,22 @@ namespace Spitfire
             return Methods != null && Methods.HasProperty(key);
         }
 
+        /// <summary>
+        /// The property as the server sent it; null when missing.
+        /// </summary>
+        public static object GetProperty(string key)
+        {
+            return Methods == null ? null : Methods.GetProperty(key);
+        }
+
+        /// <summary>
+        /// Null until the first settings reply.
+        /// </summary>
+        public static Dictionary<string, object> ClientProperties
+        {
+            get { return Methods == null ? null : Methods.ClientProperties; }
+        }
+
         public static void ReadClientSettings()
         {
             Methods.ReadClientSettings();

@@ -36,6 +36,7 @@ namespace Syreza
         [SerializeField] private AndroidStore m_androidInstalledFrom;
         [SerializeField] private DebugLog m_logging;
         [SerializeField] private string m_downloadUrl;
+        [SerializeField] private string m_supportEmail;
 
         public static Environment Instance
         {
@@ -73,6 +74,14 @@ namespace Syreza
         public string DownloadUrl
         {
             get { return m_downloadUrl; }
+        }
+
+        /// <summary>
+        /// Where the settings screen's mail support writes to.
+        /// </summary>
+        public string SupportEmail
+        {
+            get { return m_supportEmail; }
         }
 
         public static bool GetBypassServerDateValidation()

@@ -65,6 +65,11 @@ namespace Syreza
 
 		protected bool currentLevelIsChallengeLevel;
 
+		/// <summary>
+		/// The board of the puzzle being played, when it is a user-made one.
+		/// </summary>
+		Level puzzleLevel;
+
 		protected int currentChallengeId;
 
 		protected int currentChallengeLevel;
@@ -127,13 +132,27 @@ namespace Syreza
 			gameController.InitWithDailyChallenge (levelId);
 		}
 
-		public static void OpenPuzzleLevel(Puzzle puzzle) {
+		public static void OpenPuzzleLevel(ServerPuzzleModel puzzle) {
 			NavigationManager.Instance.Push(viewController);
 			GameController gameController = viewController.GetComponent<GameController>();
 			LevelData levelData = new LevelData();
-			levelData.board = puzzle.board;
-			levelData.words = puzzle.words.ToArray();
+			levelData.board = puzzle.Board;
+			levelData.words = puzzle.Words.ToArray();
+			gameController.puzzleLevel = PuzzleLevel(puzzle);
 			gameController.InitUserCreatedLevel (levelData);
+		}
+
+		/// <summary>
+		/// A puzzle's board is as wide and high as its size says ("3x5").
+		/// </summary>
+		static Level PuzzleLevel(ServerPuzzleModel puzzle) {
+			string[] size = puzzle.Size.Split('x');
+			Level level = ScriptableObject.CreateInstance<Level>();
+			level.BoardString = puzzle.Board;
+			level.Width = int.Parse(size[0]);
+			level.Height = int.Parse(size[1]);
+			level.SetWords(puzzle.Words);
+			return level;
 		}
 
 		public virtual void AddLetterToWord(string letter)
@@ -189,12 +208,12 @@ namespace Syreza
 				Level newLevel = levelManager.GetLevelInPack(currentPack, levelNumber);
 				currentLevelData = new LevelData();
 				currentLevelData.levelNumber = levelNumber;
-				currentLevelData.words = newLevel.words;
-				currentLevelData.board = newLevel.board;
-				currentLevelData.solvedCount = newLevel.solvedCount;
+				currentLevelData.words = newLevel.Words.ToStringArray();
+				currentLevelData.board = newLevel.BoardString;
+				currentLevelData.solvedCount = newLevel.SolvedCount;
 
-				StartCoroutine (boardController.InitBoard(currentLevelData.board));
-				answerController.InitWithWords(currentLevelData.words);
+				boardController.InitBoard(newLevel);
+				answerController.Init(newLevel);
 
 				ParsedUsedHints parsedUsedHints = userProperties.playerProgress.ParsedUsedHintsOnLevel(currentPack, levelNumber, currentLevelData.words.Length);
 				for (int i = 0; i < answerController.WordCount; i++){
@@ -214,8 +233,8 @@ namespace Syreza
 				
 			}
 			else{
-				StartCoroutine (boardController.InitBoard(currentLevelData.board));
-				answerController.InitWithWords(currentLevelData.words);
+				boardController.InitBoard(puzzleLevel);
+				answerController.Init(puzzleLevel);
 			}
 		}
 
@@ -242,8 +261,10 @@ namespace Syreza
 		}
 
 		public void InitChallengeLevel() {
-			StartCoroutine (boardController.InitBoard(currentLevelData.board));
-			answerController.InitWithWords(currentLevelData.words);
+			// The challenge's own level carries the stamps hidden on the board.
+			Level level = ChallengeManager.Instance.GetLevel(null, currentChallengeLevel);
+			boardController.InitBoard(level);
+			answerController.Init(level);
 			// The cast assumes that the challenge path set currentLevelData to a
 			// ChallengeLevelData.
 			ParsedUsedHints parsedUsedHints = new ParsedUsedHints(((ChallengeLevelData)currentLevelData).usedHint.usedHints);
@@ -280,7 +301,6 @@ namespace Syreza
 		{
 			if (answerController.HasWord(currentWord)) {
 				discoveredWordsController.DiscoverWord(currentWord, currentLevelData.words, currentPack, currentLevel);
-				boardController.AnimateSelectedTilesToAnswer ();
 				// Cancels the earlier timed check so only the check after the latest word runs.
 				if (checkBoardBroken != null)
 					StopCoroutine (checkBoardBroken);
@@ -334,7 +354,7 @@ namespace Syreza
 		}
 
 		protected bool IsFirstTimePackCompleted() {
-			if (Environment.CurrentEnvironmentType == EAppEnvironmentType.Debug_Development) {
+			if (Environment.CurrentEnvironmentType == EnvironmentType.Development) {
 				return true;
 			}
 			
@@ -373,7 +393,7 @@ namespace Syreza
 
 		protected int CalculateRewardedBrainSize() {
 			// Mathf.Floor(1) is 1, so pack 0 on a grid of 5 gives 5 and pack 2 gives 15.
-			int rewardedBrainSize = (int)((currentPack + 1) * boardController.gridSize * Mathf.Floor(1));
+			int rewardedBrainSize = (int)((currentPack + 1) * boardController.AverageBoardSize * Mathf.Floor(1));
 			return rewardedBrainSize;
 		}
 
@@ -450,12 +470,12 @@ namespace Syreza
 				int globalLevel = currentPack * 100 + currentLevel;
 				Debug.Log("GLOBAL LEVEL " + globalLevel);
                 string packLevelId = DateTime.Now.ToString();
-                StoreController.storeSessionId = packLevelId;
+                StoreController.StoreSessionId = packLevelId;
                 StoreController.currentLevel = currentLevel;
 				StoreController.currentPack = currentPack;
                 StoreController.OpenFrom ("store_level");
 
-                VelronoEvents.LogEvent(Spitfire.Event.GuiInteraction, "store_level",globalLevel.ToString(), packLevelId);
+                VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "store_level",globalLevel.ToString(), packLevelId);
 			}
 		}
 

@@ -7,6 +7,7 @@ using Fenlera;
 using OnePF;
 using Spitfire;
 using UnityEngine;
+using QueueExecutor = Spitfire.QueueExecutor;
 
 namespace Syreza
 {
@@ -25,6 +26,8 @@ namespace Syreza
         public override void Start()
         {
             base.Start();
+            // Billing runs only on the phones; elsewhere the store is never set up.
+            if (Application.platform != RuntimePlatform.Android && Application.platform != RuntimePlatform.IPhonePlayer) return;
             if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 if (Environment.CurrentEnvironmentType == EnvironmentType.Config)
@@ -247,7 +250,7 @@ namespace Syreza
                     // Revenue is tracked only when the rate request succeeds. Without a rate,
                     // nothing is tracked for this purchase, and nothing is retried.
                     float eurPrice = GetStoreValue(sku) / exchangeRate.rate;
-                    TrackingUtils.TrackRevenue(eurPrice);
+                    TrackingUtils.TrackRevenue(eurPrice, "EUR");
                 }
             });
             

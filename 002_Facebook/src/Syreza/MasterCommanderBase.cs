@@ -13,6 +13,29 @@ namespace Syreza
     {
         public DateTime ServerLocalTime { get; private set; }
 
+        public Localization Localization
+        {
+            get { return Localization.Instance; }
+        }
+
+        public LevelManager LevelManager
+        {
+            get { return LevelManager.Instance; }
+        }
+
+        /// <summary>
+        /// The daily challenge's stamp card data: the scene's manager, or a new one.
+        /// </summary>
+        public ChallengeDataManager ChallengeDataManager
+        {
+            get { return Singleton<ChallengeDataManager>.Instance; }
+        }
+
+        public NotificationController NotificationController
+        {
+            get { return Singleton<NotificationController>.Instance; }
+        }
+
         DateTime lastRequestsOnAppResumed = DateTime.Now;
 
         protected virtual void Awake()

@@ -13,7 +13,7 @@ namespace Syreza
 	{
 		protected virtual void Start()
 		{
-			Fenlera.Singleton<SpitfireGameObject>.Instance.QueueExecutor.ListenToRequests(delegate (Type request, Response response)
+			Fenlera.Singleton<SpitfireProvider>.Instance.QueueExecutor.ListenToRequests(delegate (Type request, Response response)
 				{
 					// Responses that are not UserStateResponse arrive as null.
 					OnResponse(response as UserStateResponse);

@@ -37,7 +37,7 @@ namespace Syreza
         public void Show()
         {
             // The hold timer starts only after activation finishes.
-            gameObject.CustomActivate(true, onActivationFinished: () =>
+            gameObject.CustomActivate(true, callback: () =>
             {
                 StartCoroutine(HideAfterDelay());
             });
@@ -46,7 +46,7 @@ namespace Syreza
         private IEnumerator HideAfterDelay()
         {
             yield return new WaitForSeconds(holdDuration);
-            gameObject.CustomActivate(false, onActivationFinished: () =>
+            gameObject.CustomActivate(false, callback: () =>
             {
                 // OnHide must run before Destroy so the manager can drop this entry and show the
                 // next.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fabric.Crashlytics;
 
 namespace Fabric.Internal
 {

@@ -1,0 +1,7 @@
+/// <summary>
+/// Takes over the header's back button while registered.
+/// </summary>
+public interface IBackButtonCallback
+{
+    void OnBackButtonPressed();
+}
