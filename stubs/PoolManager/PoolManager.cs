@@ -74,6 +74,7 @@ namespace PathologicalGames
             inst.SetParent(transform, false);
             spawned[inst] = key;
             inst.gameObject.SetActive(true);
+            Notify(inst, "OnSpawned");
             return inst;
         }
 
@@ -87,9 +88,20 @@ namespace PathologicalGames
                 return;
             }
             spawned.Remove(instance);
+            Notify(instance, "OnDespawned");
             instance.gameObject.SetActive(false);
             instance.SetParent(transform, false);
             free[key].Add(instance);
+        }
+
+        // As PoolManager does, the instance's components hear OnSpawned and OnDespawned.
+        static void Notify(Transform instance, string message)
+        {
+            foreach (MonoBehaviour behaviour in instance.GetComponents<MonoBehaviour>())
+            {
+                var method = behaviour.GetType().GetMethod(message, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
+                if (method != null) method.Invoke(behaviour, null);
+            }
         }
 
         public bool IsSpawned(Transform instance)

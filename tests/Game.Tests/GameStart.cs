@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,6 +40,35 @@ public abstract class GameStart : IDisposable
     {
         Engine.Reset();
         StartGame();
+    }
+
+    /// <summary>
+    /// The board's tiles still in play, found by column and row.
+    /// </summary>
+    protected static TileController Tile(int column, int row)
+    {
+        return UnityEngine.Object.FindObjectsOfType<TileController>().Single(tile => !tile.found && tile.column == column && tile.row == row);
+    }
+
+    /// <summary>
+    /// Presses the first tile, moves over the others and lets go, as a finger would.
+    /// </summary>
+    protected static void Swipe(params TileController[] tiles)
+    {
+        Input.SetMouse(Vector3.zero, true);
+        tiles[0].OnPointerDown(null);
+        foreach (TileController tile in tiles.Skip(1))
+        {
+            tile.OnPointerEnter(null);
+        }
+        Engine.Step();
+        Input.SetMouse(Vector3.zero, false);
+        Engine.Step();
+    }
+
+    protected static string CurrentView
+    {
+        get { return Fenlera.NavigationManager.Instance.CurrentView.name; }
     }
 
     public void Dispose()

@@ -83,8 +83,9 @@ namespace Fenlera
             }
             else
             {
+                // The screen beneath comes back as if pushed, so its header is set up again.
                 top.Hide();
-                CurrentView.Show();
+                InvokePushOnViewController(CurrentView);
             }
         }
     }

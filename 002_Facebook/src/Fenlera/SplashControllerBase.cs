@@ -15,9 +15,7 @@ using DG.Tweening;
 
 using Syreza;
 
-using DeviceProfiler;
 using TorroVel;
-using Boomlagoon.JSON;
 
 namespace Fenlera
 {

@@ -1,8 +1,14 @@
 using UnityEngine;
 using System.Collections;
+using Fenlera;
 
 namespace WordGenius
 {
+	/// <summary>
+	/// Called with true when the alert was cancelled, false when it was confirmed.
+	/// </summary>
+	public delegate void AlertViewActionDelegate(bool cancelled);
+
 	public class AlertView : MonoBehaviour 
 	{
 		public GameObject alertPrefab;

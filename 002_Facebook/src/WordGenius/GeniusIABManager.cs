@@ -90,15 +90,15 @@ namespace WordGenius
 			// Progress is packed as pack*100 + level, so pack 2, level 5 is sent as 205.
 			int level = UserProperties.Instance.playerProgress.currentPack * 100 + UserProperties.Instance.playerProgress.currentLevelInPack;
 			string signature = GetVerificationString(purchase);
-			Commerce.VerifyHintInAppPurchase (purchasedProduct, signature, totalCents, currencyCode, level, 0, (bool verificationSucess) => {
+			Commerce.VerifyHintInAppPurchase (purchasedProduct, signature, totalCents, currencyCode, level, (bool verificationSucess) => {
 				if(verificationSucess) {
 					// Hints are credited only after a successful verification, by refreshing from
 					// the server. AddHints is not used here.
 					Commerce.UpdateAvailableHints();
-					string toastString = Localization.String("hint_purchase_toast");
+					string toastString = Localization.Instance.GetString("hint_purchase_toast");
 					int hints = GetNrOfHintsForHintPack(sku);
 					MessageToast.Show(string.Format(toastString, hints), MessageType.Info);
-					SpitfireGameObject.Instance.QueueExecutor.QueueRequest<ExchangeRate>(new RequestExchangeRate() { 
+					Fenlera.Singleton<SpitfireProvider>.Instance.QueueExecutor.QueueRequest<ExchangeRate>(new RequestExchangeRate() { 
 						purchaseCurrency = GetStoreCurrency(sku)
 					}, (ExchangeRate exchangeRate, Error error) => {
 						if(error == null) {
@@ -107,7 +107,7 @@ namespace WordGenius
 							// rate request fails, no revenue is tracked.
 							float usdCents = GetStoreValue(sku) / exchangeRate.rate * 100;
 							Debug.Log ("Purchase: USD cents = " + usdCents);
-							Adjust.trackRevenue(usdCents);
+							TrackingUtils.TrackRevenue(usdCents / 100, "USD");
 						}
 					});
 					Debug.Log ("Purchase: Server Verification success");

@@ -1,8 +1,11 @@
 using UnityEngine;
 using System.Collections;
+using Fenlera;
 
 namespace WordGenius
 {
+	public enum MessageType { Normal, Info, Error }
+
 	public class MessageToast : MonoBehaviour 
 	{
 		public GameObject toastPrefab;
