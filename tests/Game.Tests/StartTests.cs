@@ -5,6 +5,7 @@ using Fenlera;
 using GameServer;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 public class StartTests : GameStart
 {
@@ -118,5 +119,32 @@ public class StartTests : GameStart
         UserBehaviour.UpdateUserAttendance();
         Assert.Equal(0, PlayerPrefs.GetInt("playerprefs_DaysInARow", -1));
         Assert.Contains(Fabric.Answers.Answers.Logged, logged => logged.Name == "Day_Streak");
+    }
+
+    [Fact]
+    public void TheMainMenuOpensEachScreenAndBackAsksToQuit()
+    {
+        StartGame();
+        var menu = Object.FindObjectOfType<MainController>();
+        foreach (var button in new (System.Action press, string screen)[] {
+            (menu.FetchPuzzle, "FetchPuzzle"), (menu.CreatePuzzle, "CreatePuzzle"),
+            (menu.ShowInstructions, "Tutorial"), (menu.ShowStore, "Store") })
+        {
+            button.press();
+            Engine.Step();
+            Assert.Equal(button.screen, CurrentView);
+            NavigationManager.Instance.Pop();
+            Engine.Step();
+        }
+        Engine.Run(0.5f);
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/events" && request.Json.Contains("store_main"));
+        Assert.True(UserProperties.Instance.TutorialWelcomeShown);
+
+        Input.PressKey(KeyCode.Escape);
+        Engine.Step();
+        Engine.Step();
+        Object.FindObjectOfType<Fenlera.ChoiceAlertView>().Confirm();
+        Assert.True(Engine.QuitRequested);
+        Assert.Empty(Engine.Exceptions);
     }
 }
