@@ -13,17 +13,22 @@ public class PlayTests : GameStart
     }
 
     [Fact]
-    public void ANewPlayerGetsTheFirstLevelFindsItsWordsAndMovesOn()
+    public void ANewPlayerGetsTheFirstLevelThenPlaysItFromTheListsAndMovesOn()
     {
         StartGame();
         Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 4, 5f));
-        Assert.Equal("GO", Object.FindObjectsOfType<TileController>().OrderBy(t => t.row * 10 + t.column).First().letter + Tile(1, 0).letter);
+        Object.FindObjectOfType<HeaderController>().BackButtonPressed();
+        Object.FindObjectOfType<MainController>().PlayGame();
+        Engine.Step();
+        Tap(Cells()[0]);
+        Tap(Cells()[0]);
+        Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 4, 2f));
+        Assert.Equal("GO", Tile(0, 0).letter + Tile(1, 0).letter);
 
         Swipe(Tile(0, 0), Tile(1, 0));
         Engine.Run(1f);
         Assert.Equal(2, Object.FindObjectsOfType<TileController>().Count(t => !t.found));
 
-        Swipe(Tile(0, 1));
         Swipe(Tile(1, 1), Tile(0, 1));
         Assert.Equal(2, Object.FindObjectsOfType<TileController>().Count(t => !t.found));
 
