@@ -15,11 +15,11 @@ namespace Fenlera {
         private static System.Collections.Generic.List<string> s_registeredStubNames = new System.Collections.Generic.List<string>();
         
         /// <summary>
-        /// Only this assembly and those whose full name contains "Assembly-CSharp" are scanned.
-        /// Evaluators defined in any other assembly are never registered.
+        /// Only assemblies whose full name contains "Assembly-CSharp" are scanned. Evaluators
+        /// defined in any other assembly are never registered.
         /// </summary>
         static bool IsGameAssembly(System.Reflection.Assembly assembly) {
-            return assembly == typeof(ConditionRegistry).Assembly || assembly.FullName.Contains("Assembly-CSharp");
+            return assembly.FullName.Contains("Assembly-CSharp");
         }
         private static void SetUp() {
             System.Reflection.Assembly[] assembliesToCheck = AppDomain.CurrentDomain.GetAssemblies();
