@@ -26,6 +26,9 @@ public class SettingsController : MonoBehaviour, IDisplayCycle
 	{
 		// The screen's ViewController tells this controller when the screen is about to show.
 		GetComponent<ViewController>().OnWillShow += OnWillShow;
+		// Settings input comes back whenever the language view closes: a flag picked there, or
+		// back, closed it with the settings view still blocked, dead to taps.
+		languageView.GetComponent<ViewController>().OnWillHide += CloseLangaugeView;
 	}
 
 	public void Start() 
@@ -83,6 +86,9 @@ public class SettingsController : MonoBehaviour, IDisplayCycle
 	
 	public void CloseLangaugeView()
 	{
+		CanvasGroup cg = settingsView.GetComponent<CanvasGroup>();
+		cg.interactable = true;
+		cg.blocksRaycasts = true;
 	}
 	
 	/// <summary>
@@ -92,9 +98,6 @@ public class SettingsController : MonoBehaviour, IDisplayCycle
 	{
 		CloseLangaugeView();
 		languageView.GetComponent<SettingsLanguageController>().AnimateClose(chosenFlag);
-		CanvasGroup cg = settingsView.GetComponent<CanvasGroup>();
-		cg.interactable = true;
-		cg.blocksRaycasts = true;
 	}
 	
 	public void SetFlag()

@@ -20,10 +20,8 @@ public class SettingsLanguageController : MonoBehaviour
     void Awake()
     {      
         viewController = GetComponent<ViewController>();
-    }
-
-    void Start()
-    {     
+        // Subscribed on waking, not in Start: the navigation puts the view away before its Start,
+        // so its first opening was missed and the view stayed invisible (alpha 0), ignoring taps.
         viewController.OnWillShow += OnWillShow;
         viewController.OnWillHide += OnWillHide;
     }

@@ -1,6 +1,7 @@
 using System.Collections;
 using Fenlera;
 using Spitfire;
+using UniRx;
 using UnityEngine;
 
 /// <summary>
@@ -57,6 +58,8 @@ public class WBGameController : Syreza.GameController
     public override void LevelCompleted()
     {
         boardController.levelTimer.Stop();
+        // Fault: nothing published this, so the notification opt-in never followed a level.
+        MessageBroker.Default.Publish(new LevelCompletedMessage());
         if (IsCurrentLevelUserCreated() || currentLevelIsChallengeLevel)
         {
             StartCoroutine(CloseGameView(2.3f));

@@ -13,6 +13,16 @@ public static class MoPubStandIn
 
     // Ad unit ids of every ad shown, in order.
     public static readonly List<string> Shown = new List<string>();
+
+    // The ads still loaded expire (as the network would say) and the switches go back, for a fresh start in tests.
+    public static void Reset()
+    {
+        MoPubManager.ExpireAll();
+        AdsFill = false;
+        RewardCurrency = "Hints";
+        RewardAmount = 1f;
+        Shown.Clear();
+    }
 }
 
 public static class MoPub
@@ -139,6 +149,14 @@ public class MoPubManager
         reward.amount = MoPubStandIn.RewardAmount;
         if (onRewardedVideoReceivedRewardEvent != null) onRewardedVideoReceivedRewardEvent(reward);
         Raise(onRewardedVideoClosedEvent, adUnitId);
+    }
+
+    internal static void ExpireAll()
+    {
+        foreach (string adUnitId in new List<string>(loadedInterstitials)) Raise(onInterstitialExpiredEvent, adUnitId);
+        foreach (string adUnitId in new List<string>(loadedVideos)) Raise(onRewardedVideoExpiredEvent, adUnitId);
+        loadedInterstitials.Clear();
+        loadedVideos.Clear();
     }
 
     static void Raise(Action<string> handlers, string arg)

@@ -257,8 +257,18 @@ namespace UnityEngine
     {
         public static bool enabled { get; set; } = true;
         public static Color color { get; set; } = Color.white;
+        static string pressed;
 
-        public static bool Button(Rect position, string text) { return false; }
+        // Stand-in only: a tap on the button with this label in the next frame's GUI pass (if enabled).
+        public static void Press(string label) { pressed = label; }
+        internal static void EndFrame() { pressed = null; }
+
+        public static bool Button(Rect position, string text)
+        {
+            if (!enabled || text != pressed) return false;
+            pressed = null;
+            return true;
+        }
         public static void Label(Rect position, string text) { }
         public static string TextField(Rect position, string text) { return text; }
     }

@@ -45,6 +45,8 @@ namespace UnityEngine
             ResumeCoroutines(false);
             RunInvokes();
             CallAll("LateUpdate");
+            CallAll("OnGUI");
+            GUI.EndFrame();
             ResumeCoroutines(true);
             ProcessDestroyQueue();
             Input.EndFrame();

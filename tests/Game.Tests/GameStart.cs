@@ -19,6 +19,9 @@ public abstract class GameStart : IDisposable
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
         GameServer.Server.Reset();
+        // A player who has seen the tutorial parts that boards open during play (SettingsTests
+        // starts without them).
+        PlayerPrefs.SetString("UserProperties", "{\"tutorialWelcome\": true, \"tutorialMultipleWords\": true}");
     }
 
     /// <summary>

@@ -3,13 +3,26 @@ namespace GameServer
 {
     internal static class ServerData
     {
+        // "ObvoTec" is the ad setup as JSON text: the free-hint video, and interstitials for 3x3 boards
+        // (every second level start, 3 minutes apart) and 4x4 boards (two a day); 2x2 boards have none.
         public const string Settings = @"{
   ""DCIsEnabled"": true,
   ""DCMinPack"": 2,
   ""ActiveTheme"": ""None"",
   ""Challenge"": { ""IsEnabled"": true, ""TotalCollectables"": 20, ""ShareReward"": 5, ""CollectableToHintModifier"": 0.5,
                    ""StartDate"": ""2018-01-01T00:00:00"", ""CollectionDate"": ""2030-12-31T00:00:00"", ""CampaignName"": ""daily"" },
-  ""doNotDisturbStartHours"": 22, ""doNotDisturbStartMinutes"": 0, ""doNotDisturbEndHours"": 8, ""doNotDisturbEndMinutes"": 0
+  ""doNotDisturbStartHours"": 22, ""doNotDisturbStartMinutes"": 0, ""doNotDisturbEndHours"": 8, ""doNotDisturbEndMinutes"": 0,
+  ""AskToEnableNotifications"": { ""Popup"": { ""Enabled"": true, ""Conditions"": [ { ""Identifier"": ""HasVelronoTag"", ""Value"": ""ask_notifications"" } ] },
+                                  ""RetryTime"": { ""Type"": ""Custom"", ""Intervals"": [ { ""Days"": 1 } ] } },
+  ""StoreBadge"": { ""Label"": ""SALE"" },
+  ""ProductConfigs"": { ""wb_hp_l_sale"": { ""Label"": ""{hint_amount} {hint_text} SPECIAL"", ""BadgeConfig"": { ""Label"": ""-40%"", ""BackgroundColor"": ""#FFAD00"" },
+    ""OfferConfig"": { ""ReplacementSku"": ""hint_pack_3"", ""SpecialOfferConfig"": { ""Duration"": { ""Hours"": 30 }, ""LocalCacheKey"": ""special_sale_l"",
+      ""Enabled"": { ""Enabled"": true, ""Conditions"": [ { ""Identifier"": ""HasVelronoTag"", ""Value"": ""special_sale"" } ] } } } } },
+  ""RewardedVideos"": { ""Enabled"": { ""Enabled"": true }, ""Reward"": { ""Value"": 1 }, ""MaxImpressions"": { ""Value"": 3 }, ""CountdownTimer"": { ""Value"": 30 },
+                        ""MainButton"": { ""Enabled"": true }, ""PackListButton"": { ""Enabled"": true }, ""LevelListButton"": { ""Enabled"": true }, ""BoardButton"": { ""Enabled"": true } },
+  ""ObvoTec"": ""{ \""rewardedVideo\"": { \""placements\"": [ { \""name\"": \""RewardedVideo\"", \""adUnitId\"": \""rewarded-hints\"", \""intervalId\"": \""rewarded\"" } ], \""intervals\"": [ { \""id\"": \""rewarded\"" } ] },"
+      + @" \""interstitial\"": { \""placements\"": [ { \""name\"": \""Board3\"", \""adUnitId\"": \""interstitial-small\"", \""intervalId\"": \""small-boards\"" }, { \""name\"": \""Board4\"", \""adUnitId\"": \""interstitial-large\"", \""intervalId\"": \""large-boards\"" } ],"
+      + @" \""intervals\"": [ { \""id\"": \""small-boards\"", \""tickDelay\"": 1, \""timeDelay\"": 3 }, { \""id\"": \""large-boards\"", \""maxImpressions\"": 2 } ] } }""
 }";
 
         public const string Products = @"[
