@@ -346,13 +346,16 @@ public class CampaignManager : Singleton<CampaignManager>
     /// passing on the caller's callback.
     /// </summary>
     public void ShowFormAlert (Action onConfirm, Action onCancel) {
+        bool answered = false;
         MessageChoiceAlertData data = new MessageChoiceAlertData {
             OnConfirm = () => {
+                answered = true;
                 VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FormEvent, "SubmitButton", string.Empty );
                 UpdateButtonState();
                 ShowComeBackAlert(onConfirm);
             },
             OnCancel = () => {
+                answered = true;
                 VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, FormEvent, "CloseButton", string.Empty );
                 UpdateButtonState();
                 ShowComeBackAlert(onCancel);
@@ -360,9 +363,9 @@ public class CampaignManager : Singleton<CampaignManager>
             OnHidden = () => {
                 UpdateButtonState();
                 FormAlertHidden();
-                // If the alert fires both a button callback and OnHidden, the come-back alert and
-                // the callback can run twice.
-                ShowComeBackAlert(onCancel);
+                // Mended: the alert fires OnHidden after a button's callback too, which showed the
+                // come-back alert twice; only a form closed without an answer shows it here.
+                if (!answered) ShowComeBackAlert(onCancel);
             },
             titleText = GetLocalizedString("campaign_form_alert_title"),
             bodyText = GetLocalizedString("campaign_form_alert_body"),

@@ -246,7 +246,8 @@ public class ChallengeViewController : MonoBehaviour
 		if (MasterCommander.Instance.ChallengeDataManager.rewardedLevelData != null)
 		{
 			MasterCommander.Instance.ChallengeDataManager.StartStampAnimation();
-			return;
+			// Mended: a reward with no row to animate is dropped, and the views refresh below.
+			if (MasterCommander.Instance.ChallengeDataManager.rewardedLevelData != null) return;
 		}
 		
 		// Cleared because the views are rebuilt below from current data.

@@ -61,17 +61,20 @@ public class HintMillionaireButton : CustomActivator
     private void OnDestroy()
     {
         // During shutdown the singletons may already be destroyed, so each one is checked before
-        // unsubscribing.
-        if (Singleton<NavigationManager>.Instance != null)
+        // unsubscribing. Mended: Instance makes a new manager when none is left, so the check made
+        // new objects at shutdown; the live ones are looked up instead.
+        var navigation = FindObjectOfType<NavigationManager>();
+        if (navigation != null)
         {
-            Singleton<NavigationManager>.Instance.OnModalWillHide -= OnModalWillHide;
-            Singleton<NavigationManager>.Instance.OnModalWillShow -= OnModalWillShow;
+            navigation.OnModalWillHide -= OnModalWillHide;
+            navigation.OnModalWillShow -= OnModalWillShow;
         }
 
-        if (Singleton<AlertViewManagerNew>.Instance != null)
+        var alerts = FindObjectOfType<AlertViewManagerNew>();
+        if (alerts != null)
         {
-            Singleton<AlertViewManagerNew>.Instance.OnAlertWillHide -= OnAlertWillHide;
-            Singleton<AlertViewManagerNew>.Instance.OnAlertWillShow -= OnAlertWillShow;
+            alerts.OnAlertWillHide -= OnAlertWillHide;
+            alerts.OnAlertWillShow -= OnAlertWillShow;
         }
     }
 

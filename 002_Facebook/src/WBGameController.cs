@@ -60,6 +60,14 @@ public class WBGameController : Syreza.GameController
         boardController.levelTimer.Stop();
         // Fault: nothing published this, so the notification opt-in never followed a level.
         MessageBroker.Default.Publish(new LevelCompletedMessage());
+        if (currentLevelIsChallengeLevel)
+        {
+            // Mended: a solved challenge board was never completed, so its stamps were not
+            // deposited, a full card not converted and the board not marked solved.
+            MasterCommander.Instance.ChallengeDataManager.CompleteLevel(currentChallengeId, currentChallengeLevel, usedHintsForSession,
+                Mathf.RoundToInt(boardController.levelTimer.Duration));
+            ChallengeManager.Instance.SetLevelAsComplete(currentChallengeLevel);
+        }
         if (IsCurrentLevelUserCreated() || currentLevelIsChallengeLevel)
         {
             StartCoroutine(CloseGameView(2.3f));

@@ -98,6 +98,14 @@ namespace GameServer
             Save();
         }
 
+        /// <summary>Merges a JSON value into one client setting of the settings reply.</summary>
+        public static void SetSetting(string key, string json)
+        {
+            Load();
+            state.settings.Merge(new JObject { { key, JToken.Parse(json) } });
+            Save();
+        }
+
         public static void SetTags(long userId, params string[] tags)
         {
             Load();
@@ -219,7 +227,9 @@ namespace GameServer
                     user.userState = q.Value<string>("userState");
                     return new JObject { { "userState", user.userState } };
                 case "common/settings":
-                    return new JObject { { "properties", JObject.Parse(ServerData.Settings) } };
+                    JObject settings = JObject.Parse(ServerData.Settings);
+                    settings.Merge(state.settings);
+                    return new JObject { { "properties", settings } };
                 case "commerce/details":
                     long now = NowMs();
                     return new JObject { { "products", JArray.Parse(ServerData.Products) }, { "offers", new JArray(state.offers.Where(o => (long)o["endTime"] > now)) } };
@@ -547,6 +557,7 @@ namespace GameServer
         public List<string> paid = new List<string>();
         public List<string> consumed = new List<string>();
         public List<JObject> offers = new List<JObject>();
+        public JObject settings = new JObject();
     }
 
     internal class UserRecord

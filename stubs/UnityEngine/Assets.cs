@@ -232,6 +232,9 @@ namespace UnityEngine
 
         internal static void ClearCache() { cache.Clear(); }
 
+        // Stand-in only: a prefab the example makes in code, at the path where Unity keeps it as a file.
+        public static void Put(string path, Object asset) { cache[path] = new List<Object> { asset }; }
+
         public static Object Load(string path) { return Load(path, typeof(Object)); }
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 

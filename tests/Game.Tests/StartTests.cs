@@ -138,7 +138,7 @@ public class StartTests : GameStart
         }
         Engine.Run(0.5f);
         Assert.Contains(Server.Received, request => request.Path == "game/syreza/events" && request.Json.Contains("store_main"));
-        Assert.True(UserProperties.Instance.TutorialWelcomeShown);
+        Assert.True(UserProperties.Instance.TutorialHintsShown);
 
         Input.PressKey(KeyCode.Escape);
         Engine.Step();
