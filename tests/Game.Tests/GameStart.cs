@@ -74,6 +74,19 @@ public abstract class GameStart : IDisposable
         get { return Fenlera.NavigationManager.Instance.CurrentView.name; }
     }
 
+    /// <summary>
+    /// The game's log (the engine writes it to the console) while the action runs.
+    /// </summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public void Dispose()
     {
         Engine.Reset();

@@ -34,18 +34,6 @@ public class ServicesTests : GameStart
         return Server.Received.Where(request => request.Path == "game/syreza/events").Select(request => request.Json).ToArray();
     }
 
-    /// <summary>
-    /// The game's log (the engine writes it to the console) while the action runs.
-    /// </summary>
-    private static string Logged(Action action)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
 
     private void StartOnFirstLevel()
     {

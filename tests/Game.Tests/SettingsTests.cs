@@ -33,15 +33,6 @@ public class SettingsTests : GameStart
         Engine.Step();
     }
 
-    private static string Logged(Action action)
-    {
-        TextWriter console = Console.Out;
-        var log = new StringWriter();
-        Console.SetOut(log);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
 
     [Fact]
     public void SettingsSwitchSoundAddHintsAndResetProgressAndKeepThemAfterARestart()
