@@ -363,8 +363,8 @@ public class CampaignManager : Singleton<CampaignManager>
             OnHidden = () => {
                 UpdateButtonState();
                 FormAlertHidden();
-                // Mended: the alert fires OnHidden after a button's callback too, which showed the
-                // come-back alert twice; only a form closed without an answer shows it here.
+                // The alert fires OnHidden after a button's callback too, so only a form closed
+                // without an answer shows the come-back alert here.
                 if (!answered) ShowComeBackAlert(onCancel);
             },
             titleText = GetLocalizedString("campaign_form_alert_title"),

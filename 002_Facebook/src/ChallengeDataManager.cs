@@ -500,8 +500,8 @@ public class ChallengeDataManager : MonoBehaviour
 	/// </summary>
 	public void StartStampAnimation()
 	{
-		// Mended: a board solved from another list (the campaign's) has no row here to fly its
-		// stamps from, which threw; its stamps are then only shown on the card.
+		// A board solved from another list (the campaign's) has no row here to fly its stamps
+		// from; its stamps are then only shown on the card.
 		if (activeLevelCell == null) { rewardedLevelData = null; return; }
 		activeLevelCell.UpdateState();
 		activeLevelCell = null;

@@ -246,7 +246,7 @@ public class ChallengeViewController : MonoBehaviour
 		if (MasterCommander.Instance.ChallengeDataManager.rewardedLevelData != null)
 		{
 			MasterCommander.Instance.ChallengeDataManager.StartStampAnimation();
-			// Mended: a reward with no row to animate is dropped, and the views refresh below.
+			// A reward with no row to animate is dropped, and the views refresh below.
 			if (MasterCommander.Instance.ChallengeDataManager.rewardedLevelData != null) return;
 		}
 		

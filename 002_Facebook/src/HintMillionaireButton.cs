@@ -61,8 +61,7 @@ public class HintMillionaireButton : CustomActivator
     private void OnDestroy()
     {
         // During shutdown the singletons may already be destroyed, so each one is checked before
-        // unsubscribing. Mended: Instance makes a new manager when none is left, so the check made
-        // new objects at shutdown; the live ones are looked up instead.
+        // unsubscribing; the live ones are looked up, as Instance would make a new one.
         var navigation = FindObjectOfType<NavigationManager>();
         if (navigation != null)
         {

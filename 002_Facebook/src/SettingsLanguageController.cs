@@ -20,8 +20,10 @@ public class SettingsLanguageController : MonoBehaviour
     void Awake()
     {      
         viewController = GetComponent<ViewController>();
-        // Subscribed on waking, not in Start: the navigation puts the view away before its Start,
-        // so its first opening was missed and the view stayed invisible (alpha 0), ignoring taps.
+    }
+
+    void Start()
+    {     
         viewController.OnWillShow += OnWillShow;
         viewController.OnWillHide += OnWillHide;
     }

@@ -58,12 +58,11 @@ public class WBGameController : Syreza.GameController
     public override void LevelCompleted()
     {
         boardController.levelTimer.Stop();
-        // Fault: nothing published this, so the notification opt-in never followed a level.
+        // Told to whoever follows finished levels (the notification opt-in).
         MessageBroker.Default.Publish(new LevelCompletedMessage());
         if (currentLevelIsChallengeLevel)
         {
-            // Mended: a solved challenge board was never completed, so its stamps were not
-            // deposited, a full card not converted and the board not marked solved.
+            // A challenge board deposits its stamps, converts a full card and is marked solved.
             MasterCommander.Instance.ChallengeDataManager.CompleteLevel(currentChallengeId, currentChallengeLevel, usedHintsForSession,
                 Mathf.RoundToInt(boardController.levelTimer.Duration));
             ChallengeManager.Instance.SetLevelAsComplete(currentChallengeLevel);
