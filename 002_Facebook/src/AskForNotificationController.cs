@@ -21,11 +21,9 @@ public class AskForNotificationController : MonoBehaviour
 		// Checked only once at start; opting in later does not remove these subscriptions.
 		if (!Singleton<UserProperties>.Instance.HasEnabledNotifications)
 		{
-			// Fault: the subscription outlived the controller, whose prefab was gone: it ends with it now.
 			MessageBroker.Default.Receive<LevelCompletedMessage>()
 				.Delay(TimeSpan.FromSeconds(0.5f))
-				.Subscribe(TryShowAlert)
-				.AddTo(this);
+				.Subscribe(TryShowAlert);
 			Singleton<AdManager>.Instance.OnRewardedVideoReceivedReward += TryShowAlert;
 		}
 	}

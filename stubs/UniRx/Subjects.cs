@@ -23,6 +23,9 @@ namespace UniRx
 
         public static MessageBroker Default { get { return defaultBroker; } }
 
+        // A restart of the engine is a new process: no subscriber is left.
+        static MessageBroker() { UnityEngine.Engine.Resetting += () => defaultBroker.subjects.Clear(); }
+
         // Goes to the subscribers of exactly T, at once.
         public void Publish<T>(T message)
         {

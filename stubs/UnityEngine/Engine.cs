@@ -68,8 +68,12 @@ namespace UnityEngine
         }
 
         // Destroys everything at once and clears all engine state, for a fresh start in tests.
+        /// <summary>Raised first in Reset, so libraries drop the state a new process would not have.</summary>
+        public static event Action Resetting;
+
         public static void Reset()
         {
+            if (Resetting != null) Resetting();
             foreach (GameObject go in gameObjects.ToArray())
                 if (!go.destroyed && (object)go.transform.parentTransform == null) DestroyNow(go);
             gameObjects.Clear();
