@@ -69,6 +69,18 @@ public abstract class GameStart : IDisposable
         Engine.Step();
     }
 
+    /// <summary>
+    /// Plays a shipped level with another board (letters row by row) and words.
+    /// </summary>
+    protected static void SetBoard(int pack, int levelId, string board, int width, int height, params string[] words)
+    {
+        Level level = LevelManager.Instance.GetLevel(pack, levelId);
+        level.BoardString = board;
+        level.Width = width;
+        level.Height = height;
+        level.SetWords(words);
+    }
+
     protected static string CurrentView
     {
         get { return Fenlera.NavigationManager.Instance.CurrentView.name; }

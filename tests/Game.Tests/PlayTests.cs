@@ -196,11 +196,7 @@ public class PlayTests : GameStart
     public void ABoardThatCanNoLongerBeSolvedStartsTheLevelAgain()
     {
         StartGame();
-        Level level = LevelManager.Instance.GetLevel(0, 0);
-        level.BoardString = "ABC";
-        level.Width = 3;
-        level.Height = 1;
-        level.SetWords(new[] { "B", "AC" });
+        SetBoard(0, 0, "ABC", 3, 1, "B", "AC");
         Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 3, 5f));
 
         Swipe(Tile(1, 0));

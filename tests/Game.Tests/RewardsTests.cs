@@ -98,11 +98,7 @@ public class RewardsTests : GameStart, IDisposable
     public void CompletingAPackGrantsItsHintsThroughTheHintHelper()
     {
         StartReturningPlayer();
-        Level level = LevelManager.Instance.GetLevel(0, 2);
-        level.BoardString = "GO";
-        level.Width = 2;
-        level.Height = 1;
-        level.SetWords(new[] { "GO" });
+        SetBoard(0, 2, "GO", 2, 1, "GO");
         WBGameController.Open(LevelManager.Instance, 0, 2);
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<TileController>().Length == 2, 2f));
         int hints = Hints;
