@@ -96,6 +96,7 @@ public class DynamicLevelDatabase : Singleton<DynamicLevelDatabase>
 
             resultLevel.PackId = packId;
             resultLevel.Id = levelId;
+            resultLevel.originalLevelIndex = levelId;
 
             SetDifficultyForLevel(resultLevel);
         }
@@ -316,6 +317,9 @@ public class DynamicLevelDatabase : Singleton<DynamicLevelDatabase>
                     if (mappedTo != null)
                     {
                         pack.Levels[levelId] = mappedTo;
+                        mappedTo.PackId = packId;
+                        mappedTo.Id = levelId;
+                        mappedTo.originalLevelIndex = levelId;
                     }
                 }
 

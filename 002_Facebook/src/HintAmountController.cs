@@ -13,6 +13,15 @@ public class HintAmountController : MonoBehaviour
         UpdateHintText();
     }
 
+    /// <summary>
+    /// The balance changes in many places (shake, purchases, rewards, stamps, the console), so the
+    /// label follows it.
+    /// </summary>
+    private void Update()
+    {
+        UpdateHintText();
+    }
+
     public void UpdateHintText()
     {
         m_amountText.text = UserProperties.Instance.playerProgress.hints.ToString();

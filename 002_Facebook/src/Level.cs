@@ -26,7 +26,7 @@ public class Level : ScriptableObject
     public int PackId { get; set; }
 
     /// <summary>
-    /// The level's place in its pack as shipped, before a dynamic level took the slot.
+    /// The level's place in its pack as shipped; a dynamic level that takes the slot reports it too.
     /// </summary>
     public int originalLevelIndex { get; set; }
 

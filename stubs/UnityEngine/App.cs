@@ -157,6 +157,10 @@ namespace UnityEngine
         public static bool touchSupported { get { return false; } }
         public static int touchCount { get { return 0; } }
         public static bool anyKeyDown { get { return keysDown.Count > 0 || pressedThisFrame; } }
+        /// <summary>
+        /// The device's acceleration in g; a test sets it as the device's motion would.
+        /// </summary>
+        public static Vector3 acceleration { get; set; }
 
         public static bool GetMouseButton(int button) { return button == 0 && mouseHeld; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && pressedThisFrame; }
@@ -194,7 +198,7 @@ namespace UnityEngine
         {
             EndFrame();
             pendingKeys.Clear();
-            mouse = Vector3.zero;
+            mouse = acceleration = Vector3.zero;
             mouseHeld = pendingPress = pendingRelease = false;
             multiTouchEnabled = true;
         }

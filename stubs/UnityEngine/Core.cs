@@ -105,6 +105,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeFlag = true;
+        internal bool asset;
         internal bool dontDestroyOnLoad;
         readonly RectTransform rectTransform;
         string tagName = "Untagged";

@@ -94,6 +94,12 @@ namespace UnityEngine
             UnityEngine.SceneManagement.SceneManager.Reset();
         }
 
+        /// <summary>
+        /// Makes an object the host built inactive a prefab asset: its copies come out active, as a
+        /// prefab's do.
+        /// </summary>
+        public static void MakeAsset(GameObject prefab) { prefab.asset = true; }
+
         public static void Pause(bool paused) { SendToActive("OnApplicationPause", paused); }
         public static void Focus(bool focused) { SendToActive("OnApplicationFocus", focused); }
 
@@ -512,7 +518,7 @@ namespace UnityEngine
             if (parent == null) parent = null; // a destroyed parent counts as none
             if ((object)parent != null) t.SetParent(parent, worldSpace);
             if (position.HasValue) { t.position = position.Value; t.rotation = rotation.Value; }
-            copy.activeFlag = src.activeFlag;
+            copy.activeFlag = src.activeFlag || src.asset;
             if (copy.activeInHierarchy) Lifecycle.SetTreeActive(copy, true);
             return map[original];
         }

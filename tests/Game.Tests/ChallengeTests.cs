@@ -111,7 +111,7 @@ public class ChallengeTests : GameStart
 
     private static void ShowMainMenuAgain()
     {
-        Object.FindObjectOfType<MainController>().ShowStore();
+        Object.FindObjectOfType<MainController>().FetchPuzzle();
         Engine.Step();
         NavigationManager.Instance.Pop();
         Engine.Step();

@@ -15,14 +15,15 @@ public class PlayTests : GameStart
     [Fact]
     public void ANewPlayerGetsTheFirstLevelThenPlaysItFromTheListsAndMovesOn()
     {
+        PlayerPrefs.DeleteKey("UserProperties");
         StartGame();
-        Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 4, 5f));
+        CloseTutorialPart("tutorial_welcome");
         Object.FindObjectOfType<HeaderController>().BackButtonPressed();
         Object.FindObjectOfType<MainController>().PlayGame();
         Engine.Step();
         Tap(Cells()[0]);
         Tap(Cells()[0]);
-        Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 4, 2f));
+        CloseTutorialPart("tutorial_multiple_words");
         Assert.Equal("GO", Tile(0, 0).letter + Tile(1, 0).letter);
 
         Swipe(Tile(0, 0), Tile(1, 0));
@@ -43,6 +44,18 @@ public class PlayTests : GameStart
 
         Restart();
         Assert.Equal(1, UserProperties.Instance.playerProgress.GetCurrentLevelInPack());
+    }
+
+    /// <summary>
+    /// The part opens over the level's board and closes back to it, with every tile still there.
+    /// </summary>
+    private static void CloseTutorialPart(string page)
+    {
+        Assert.True(Engine.RunUntil(() => CurrentView == "Tutorial", 5f));
+        Assert.Equal(page, Object.FindObjectsOfType<LocalizedString>().Single().key);
+        Object.FindObjectOfType<TutorialController>().Next();
+        Assert.Equal("Board", CurrentView);
+        Assert.Equal(4, Object.FindObjectsOfType<TileController>().Length);
     }
 
     /// <summary>
@@ -222,6 +235,16 @@ public class PlayTests : GameStart
         UserProperties.Instance.Save();
         Restart();
         Assert.Equal("SANDHCIWELEPTNAH", LevelManager.Instance.GetLevel(0, 1).BoardString);
+
+        // The restored level reports as its slot, and its win places a level in the next slot only.
+        string third = LevelManager.Instance.GetLevel(0, 2).BoardString;
+        SetBoard(0, 1, "ABCD", 2, 2, "AB", "CD");
+        WBGameController.Open(LevelManager.Instance, 0, 1);
+        Engine.Run(1f);
+        SolveRows(2, 2);
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/levelCompleted" && request.Json.Contains("\"levelInPack\":1"));
+        Assert.Equal(new[] { "GOUP", "ABCD" }, new[] { 0, 1 }.Select(level => LevelManager.Instance.GetLevel(0, level).BoardString));
+        Assert.NotEqual(third, LevelManager.Instance.GetLevel(0, 2).BoardString);
     }
 
     [Fact]
@@ -244,5 +267,13 @@ public class PlayTests : GameStart
         Assert.Equal(brainSize.ToString(), stats.brainText.text);
         Assert.Equal(brainSize.ToString(), GameObject.Find("BrainSize").GetComponent<Text>().text);
         Assert.Equal(UserProperties.Instance.playerProgress.totalProgress, stats.progressPie.currentValue, 2);
+
+        // The brain swipe comes in, tells the growth and goes out.
+        HeaderController header = HeaderController.GetHeaderController();
+        header.ShowBrainSwipe(brainSize, brainSize + 5);
+        header.ShowBrainSizeInfo();
+        Assert.Equal(brainSize + " + 5", Object.FindObjectOfType<BrainSizeInfo>().GetComponentInChildren<Text>().text);
+        Engine.Run(3f);
+        Assert.Empty(Engine.Exceptions);
     }
 }

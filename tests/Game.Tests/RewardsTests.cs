@@ -91,6 +91,9 @@ public class RewardsTests : GameStart, IDisposable
         Assert.Equal("Store", CurrentView);
         Assert.True(Sent("events", "store_level"));
         Assert.Equal(3, Server.Received.Count(request => request.Path == "game/syreza/useHint"));
+        // The store came up over the level, which is as it was when the player comes back.
+        NavigationManager.Instance.Pop();
+        Assert.Equal(2, Object.FindObjectsOfType<TileController>().Count(t => !t.found));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -115,25 +118,41 @@ public class RewardsTests : GameStart, IDisposable
         return AlertViewManagerNew.Instance.CurrentAlert.transform.Find("bodyText").GetComponent<Text>().text;
     }
 
+    /// <summary>
+    /// The device swings hard one way and the other and comes to rest.
+    /// </summary>
+    private static void Shake()
+    {
+        foreach (float x in new[] { 3f, -3f, 0f })
+        {
+            Input.acceleration = new Vector3(x, -1f, 0f);
+            Engine.Step();
+        }
+        Engine.Run(1f);
+    }
+
     [Fact]
     public void TheFirstShakeGrantsTenHintsAndTheNextOneEndsShakingForGood()
     {
         StartGame();
+        Assert.True(Engine.RunUntil(() => CurrentView == "Board", 5f));
         int hints = Hints;
 
-        ShakeDetector.Instance.Shake();
+        Shake();
         Assert.Equal(Upper("you_seem_angry_1"), AlertBody());
         // A shake while the alert shows does nothing.
-        ShakeDetector.Instance.Shake();
+        Shake();
         Assert.True(Engine.RunUntil(() => Hints == hints + 10, 1f));
+        Engine.Step();
+        Assert.Equal((hints + 10).ToString(), Object.FindObjectOfType<HintAmountController>().GetComponentInChildren<Text>().text);
         Assert.Single(Server.Received, request => request.Path == "game/syreza/depositHints" && request.Json.Contains("\"shake\""));
         ((ChoiceAlertViewNew)AlertViewManagerNew.Instance.CurrentAlert).Confirm();
         Assert.False(AlertViewManagerNew.Instance.IsShowingAlert);
 
-        ShakeDetector.Instance.Shake();
+        Shake();
         Assert.Contains(AlertBody(), new[] { 2, 3, 4 }.Select(n => Upper("you_seem_angry_" + n)));
         ((ChoiceAlertViewNew)AlertViewManagerNew.Instance.CurrentAlert).Confirm();
-        ShakeDetector.Instance.Shake();
+        Shake();
         Assert.False(AlertViewManagerNew.Instance.IsShowingAlert);
         Assert.Equal(hints + 10, Hints);
     }
@@ -208,7 +227,7 @@ public class RewardsTests : GameStart, IDisposable
         SavedAdInterval("rewarded", 2, DateTime.Now, DateTime.Now.AddMinutes(-28));
         StartReturningPlayer();
         Assert.True(Engine.RunUntil(() => Countdown.StartsWith("01:"), 2f));
-        Object.FindObjectOfType<MainController>().ShowStore();
+        Object.FindObjectOfType<MainController>().FetchPuzzle();
         Assert.False(VideoButtonShows);
         NavigationManager.Instance.Pop();
         Assert.True(VideoButtonShows);

@@ -171,10 +171,9 @@ public class StoreTests : GameStart, IDisposable
         Assert.Equal(new[] { "25 Hints  $0.99", "75 Hints  $1.99", "200 Hints  $4.99", "500 Hints  $9.99" }, Rows());
         Assert.False(Shown("ABTestBanner"));
 
-        // No badge for a player who still has hints.
-        UserProperties.Instance.playerProgress.hints = 3;
-        NavigationManager.Instance.Pop();
-        Engine.Step();
+        // No badge for a player who has hints again.
+        Spitfire.WordBrainMethods.GiveHints(3, DepositHintsRequest.SHAKE_IN_ANGER);
+        Engine.Run(0.5f);
         Assert.False(Shown("SaleBadge"));
         Assert.Empty(Engine.Exceptions);
     }
