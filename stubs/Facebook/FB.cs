@@ -208,7 +208,8 @@ namespace Facebook.Unity
             {
                 if (productUrl != null && productUrl.EndsWith(product.Key.Substring(product.Key.LastIndexOf('/')))) usd = product.Value;
             }
-            answer["payment_id"] = 900000000L + nextId++;
+            // Random, so an id stays unique across runs: the server refuses one it has seen.
+            answer["payment_id"] = System.Random.Shared.NextInt64(1000000000000000L, 10000000000000000L);
             answer["amount"] = (usd * quantity * FacebookStandIn.UsdExchangeInverse).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
             answer["currency"] = FacebookStandIn.Currency;
             answer["quantity"] = quantity.ToString();

@@ -2,6 +2,7 @@
 // (kept in memory and saved to game-server.json under Application.persistentDataPath) and its
 // shipped data (Data/ServerData.cs). TorroVel's QueueExecutor is its only client in the game.
 using System;
+using System.Buffers.Text;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -73,14 +74,6 @@ namespace GameServer
             Received.Clear();
             if (File.Exists(FilePath))
                 File.Delete(FilePath);
-        }
-
-        /// <summary>Marks a store receipt (or transaction id) as paid, so one verification of it succeeds.</summary>
-        public static void MarkPaid(string receiptOrTransactionId)
-        {
-            Load();
-            state.paid.Add(receiptOrTransactionId);
-            Save();
         }
 
         public static void AddOffer(string productName, DateTime endUtc)
@@ -490,14 +483,17 @@ namespace GameServer
 
         // ---- Purchases ----
 
-        // Only a receipt (or transaction id) marked paid by MarkPaid, and not used before, is granted.
+        // Grants a completed Facebook payment not used before. The receipt is Unity IAP's, holding the
+        // payment's signed request as its Payload: "signature.payload", both base64url, the signature
+        // being HMAC-SHA256 of the payload with the app secret this server shares with Facebook.
         private static JObject VerifyPurchase(UserRecord user, JObject q)
         {
             string name = q.Value<string>("product");
             JToken product = JArray.Parse(ServerData.Products).FirstOrDefault(p => name != null && ((string)p["name"] == name || (string)p["foreignId"] == name));
-            string key = new[] { q.Value<string>("transactionId"), q.Value<string>("receipt") }
-                .FirstOrDefault(k => !string.IsNullOrEmpty(k) && state.paid.Contains(k) && !state.consumed.Contains(k));
-            if (product == null || key == null)
+            string[] signed = (JObject.Parse(q.Value<string>("receipt") ?? "{}").Value<string>("Payload") ?? "").Split('.');
+            JObject payment = signed.Length == 2 && signed[0] == Signature(signed[1]) ? JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(signed[1]))) : null;
+            string key = payment != null && payment.Value<string>("status") == "completed" ? payment.Value<string>("payment_id") : null;
+            if (product == null || key == null || state.consumed.Contains(key))
                 return new JObject { { "verified", false } };
             state.consumed.Add(key);
             int hints = (int)product["walletAmount"]["amount"];
@@ -541,6 +537,12 @@ namespace GameServer
             }
         }
 
+        private static string Signature(string payload)
+        {
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(Facebook.Unity.FacebookStandIn.AppSecret)))
+                return Base64Url.EncodeToString(hmac.ComputeHash(Encoding.UTF8.GetBytes(payload)));
+        }
+
         private static string Md5(string text)
         {
             using (MD5 md5 = MD5.Create())
@@ -554,7 +556,6 @@ namespace GameServer
         public List<UserRecord> users = new List<UserRecord>();
         public List<JObject> puzzles = new List<JObject>();
         public Dictionary<string, List<long>> solvedBy = new Dictionary<string, List<long>>();
-        public List<string> paid = new List<string>();
         public List<string> consumed = new List<string>();
         public List<JObject> offers = new List<JObject>();
         public JObject settings = new JObject();

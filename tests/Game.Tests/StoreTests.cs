@@ -1,9 +1,12 @@
 using System;
+using System.Buffers.Text;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using Facebook.Unity;
 using Fenlera;
 using GameServer;
+using Newtonsoft.Json.Linq;
 using UniRx;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -62,13 +65,24 @@ public class StoreTests : GameStart, IDisposable
     }
 
     /// <summary>
-    /// Waits for Facebook to answer the payment of the product; its id is the transaction.
+    /// The receipt of the product's payment once Facebook has answered it.
     /// </summary>
-    private static string PaidTransaction(string sku)
+    private static string PaidReceipt(string sku)
     {
         Product product = Object.FindObjectOfType<IAPManager>().GetProducts().Single(p => p.definition.id == sku);
         Assert.True(Engine.RunUntil(() => product.transactionID != null, 1f));
-        return product.transactionID;
+        return product.receipt;
+    }
+
+    /// <summary>
+    /// Sends a receipt for the product to the server, as the game does, and waits for its answer.
+    /// </summary>
+    private static bool Verified(string sku, string receipt)
+    {
+        bool? verified = null;
+        Spitfire.Commerce.VerifyHintInAppPurchase(Object.FindObjectOfType<IAPManager>().GetCommerceProduct(sku), receipt, 0, null, 0, ok => verified = ok);
+        Assert.True(Engine.RunUntil(() => verified != null, 1f));
+        return verified.Value;
     }
 
     /// <summary>
@@ -102,8 +116,6 @@ public class StoreTests : GameStart, IDisposable
 
         FacebookStandIn.PayAnswersPaid = true;
         Tap("25 Hints");
-        // Facebook has the payment on record once it answers; the server checks it there.
-        Server.MarkPaid(PaidTransaction("hint_pack_1"));
 
         Assert.True(Engine.RunUntil(() => Hints == 25, 1f));
         Assert.Contains(Server.Received, request => request.Path == "commerce/verifyPurchase"
@@ -113,11 +125,13 @@ public class StoreTests : GameStart, IDisposable
         Assert.Contains("YOU GOT 25 NEW HINTS!", Snackbars());
         Assert.NotNull(Object.FindObjectOfType<HintsPurchasedAnimation>());
         Assert.Equal(2, Server.Received.Count(request => request.Path == "commerce/details"));
+        // The same signed payment sent again is refused.
+        Assert.False(Verified("hint_pack_1", PaidReceipt("hint_pack_1")));
         Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
-    public void APurchaseNotPaidOrNotVerifiedGrantsNoHintsAndAPendingOneWaitsForTheServer()
+    public void APurchaseNotPaidGrantsNoHintsAndAPendingOneWaitsForTheServer()
     {
         StartWithStore();
         Press("StoreButton");
@@ -127,24 +141,25 @@ public class StoreTests : GameStart, IDisposable
         Assert.True(Engine.RunUntil(() => m_results.Count == 1, 1f));
         Assert.Equal(PurchaseFailureReason.Unknown, m_results[0].FailureReason);
         Assert.Empty(Snackbars());
-
-        // Paid, but the server finds no such payment.
-        FacebookStandIn.PayAnswersPaid = true;
-        Tap("25 Hints");
-        Assert.True(Engine.RunUntil(() => m_results.Count == 2, 1f));
-        Assert.Equal(PurchaseFailureReason.SignatureInvalid, m_results[1].FailureReason);
-        Assert.Contains("VERIFICATION FAILED. PLEASE CONTACT OUR SUPPORT.", Snackbars());
         Assert.False(UserProperties.Instance.IsPayer);
 
         // Facebook confirms this one later, to the server.
+        FacebookStandIn.PayAnswersPaid = true;
         FacebookStandIn.PaidStatus = "initiated";
         Tap("25 Hints");
-        Assert.True(Engine.RunUntil(() => m_results.Count == 3, 1f));
-        Assert.True(m_results[2].Success && m_results[2].IsAsynchronous);
+        Assert.True(Engine.RunUntil(() => m_results.Count == 2, 1f));
+        Assert.True(m_results[1].Success && m_results[1].IsAsynchronous);
         Assert.Contains("YOUR PURCHASE OF 25 HINTS IS PENDING", Snackbars());
         Assert.True(UserProperties.Instance.IsPayer);
         Engine.Step();
-        Assert.Equal(1, Server.Received.Count(request => request.Path == "commerce/verifyPurchase"));
+        Assert.DoesNotContain(Server.Received, request => request.Path == "commerce/verifyPurchase");
+        // Its signed request says it is not paid yet, so the server grants nothing for it, nor when
+        // the request is changed to say it is.
+        string receipt = PaidReceipt("hint_pack_1");
+        Assert.False(Verified("hint_pack_1", receipt));
+        string[] signed = JObject.Parse(receipt).Value<string>("Payload").Split('.');
+        string paid = Encoding.UTF8.GetString(Base64Url.DecodeFromChars(signed[1])).Replace("initiated", "completed");
+        Assert.False(Verified("hint_pack_1", new JObject { { "Payload", signed[0] + "." + Base64Url.EncodeToString(Encoding.UTF8.GetBytes(paid)) } }.ToString()));
         Assert.Null(Object.FindObjectOfType<HintsPurchasedAnimation>());
         Assert.Equal(0, Hints);
         Assert.Empty(Engine.Exceptions);
@@ -193,7 +208,6 @@ public class StoreTests : GameStart, IDisposable
 
         FacebookStandIn.PayAnswersPaid = true;
         Tap("200 Hints SPECIAL");
-        Server.MarkPaid(PaidTransaction("wb_hp_l_sale"));
         Assert.True(Engine.RunUntil(() => Hints == 200, 1f));
 
         Engine.Step();
