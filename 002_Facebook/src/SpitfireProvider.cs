@@ -41,11 +41,12 @@ public abstract class SpitfireProvider : Singleton<SpitfireProvider>
   }
 
   /// <summary>
-  /// True once the player is signed in.
+  /// True once the client parts are made (in Awake), before the player signs in, so that listeners
+  /// waiting for it still hear the sign-in.
   /// </summary>
   public bool IsLoaded()
   {
-    return UserMethods != null && UserMethods.IsLoggedIn;
+    return UserMethods != null;
   }
 
   public virtual bool IsSupportedOnPlatform()

@@ -73,9 +73,8 @@ public class ServicesTests : GameStart
         alert.Confirm();
         Assert.True(UserProperties.Instance.HasEnabledNotifications);
         // The push service answers with the device's token.
-        Object.FindObjectOfType<FirebaseMessaging>().TokenReceived("device-token");
         Engine.Run(0.5f);
-        Assert.Contains(Server.Received, request => request.Path == "user/pushToken" && request.Json.Contains("device-token"));
+        Assert.Contains(Server.Received, request => request.Path == "user/pushToken" && request.Json.Contains(Object.FindObjectOfType<FirebaseMessaging>().Token));
         Assert.Contains(GuiEvents(), json => json.Contains(",1,NotificationOptonPopup,"));
         Assert.Empty(Engine.Exceptions);
     }
@@ -112,6 +111,20 @@ public class ServicesTests : GameStart
 
         Assert.Equal(new[] { "first", "second" }, Server.Received.Where(request => request.Path == "user/pushToken")
             .Select(request => JObject.Parse(request.Json).Value<string>("newToken")));
+    }
+
+    [Fact]
+    public void AnOptedInPlayersPushTokenIsSentAtSignInOnlyOnceOverStarts()
+    {
+        StartGame();
+        UserProperties.Instance.HasEnabledNotifications = true;
+        UserProperties.Instance.Save();
+        Restart();
+        Engine.Run(0.5f);
+        Restart();
+        Engine.Run(0.5f);
+
+        Assert.Single(Server.Received, request => request.Path == "user/pushToken");
     }
 
     [Fact]
