@@ -39,7 +39,7 @@ public static partial class GameScenes
                 var controller = language.gameObject.AddComponent<SettingsLanguageController>();
                 Wire(controller, "canvasGroup", language.GetComponent<CanvasGroup>());
                 controller.flagDestinationTransform = flag.transform;
-                foreach (LanguageType type in new[] { LanguageType.en, LanguageType.de, LanguageType.fr })
+                foreach (LanguageType type in new[] { LanguageType.en, LanguageType.de })
                 {
                     var choice = Build<LanguageFlag>(type + "Flag", languageFlag =>
                     {

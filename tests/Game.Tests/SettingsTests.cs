@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using Fenlera;
 using GameServer;
 using Newtonsoft.Json;
@@ -76,6 +77,10 @@ public class SettingsTests : GameStart
         Assert.True(languageView.alpha == 1f && languageView.blocksRaycasts);
         Assert.False(Part<CanvasGroup>("SettingsView").interactable);
         Assert.True(Engine.RunUntil(() => Object.FindObjectsOfType<FlagItem>().All(item => item.GetComponent<CanvasGroup>().alpha == 1f), 1f));
+        // Every language offered ships a strings file with every key the English one has.
+        Func<LanguageType, string[]> keys = type => XDocument.Parse(Resources.Load<TextAsset>("lang/" + type + "/strings").text)
+            .Root.Elements().Select(element => (string)element.Attribute("name")).OrderBy(key => key).ToArray();
+        Assert.All(Object.FindObjectsOfType<LanguageFlag>(), offered => Assert.Equal(keys(LanguageType.en), keys(offered.language)));
 
         Press("deFlag");
         Image flag = Part<Image>("Flag");
@@ -89,6 +94,8 @@ public class SettingsTests : GameStart
         NavigationManager.Instance.Pop();
         Object.FindObjectOfType<MainController>().ShowInstructions();
         Assert.StartsWith("FINDE DIE VERSTECKTEN WÖRTER", Part<Text>("tutorial_welcome").text);
+        Object.FindObjectOfType<TutorialController>().Next();
+        Assert.StartsWith("DIESES RÄTSEL VERSTECKT", Part<Text>("tutorial_multiple_words").text);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -112,6 +119,9 @@ public class SettingsTests : GameStart
         Assert.True(Engine.RunUntil(() => Localization.Instance.language.value == "en", 1f));
         Assert.Same(home, item.transform.parent);
         Assert.Equal("en", Part<Image>("Flag").sprite.name);
+        NavigationManager.Instance.Pop();
+        Object.FindObjectOfType<MainController>().ShowInstructions();
+        Assert.StartsWith("FIND THE HIDDEN WORDS", Part<Text>("tutorial_welcome").text);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -119,16 +129,11 @@ public class SettingsTests : GameStart
     public void ALanguageWithoutStringsKeepsTheTextItHadAndReportsTheMissingFile()
     {
         StartGame();
-        OpenSettings();
-        Press("LanguageButton");
-        Press("frFlag");
-        Assert.True(Engine.RunUntil(() => CurrentView == "Settings", 1f));
-        Assert.Equal("fr", UserProperties.Instance.settings.language);
-        Assert.Contains(Server.Received, request => request.Path == "game/syreza/events" && request.Json.Contains("localisation_null_textasset_lang/fr/strings"));
-
-        // Greek labels are never upper-cased.
+        // Greek ships no strings, and its labels are never upper-cased.
         Localization.Instance.SetLanguage("el");
-        NavigationManager.Instance.Pop();
+        Engine.Step();
+        Assert.Equal("el", UserProperties.Instance.settings.language);
+        Assert.Contains(Server.Received, request => request.Path == "game/syreza/events" && request.Json.Contains("localisation_null_textasset_lang/el/strings"));
         Object.FindObjectOfType<MainController>().ShowInstructions();
         Assert.StartsWith("Find the hidden words", Part<Text>("tutorial_welcome").text);
     }
