@@ -242,7 +242,7 @@ namespace GameServer
                         throw new Refused("not the signed-in user");
                     if (user.shareCode == null)
                         user.shareCode = NewCode(8, code => !state.users.Exists(u => u.shareCode == code));
-                    return new JObject { { "link", "https://share.example/wordbrain/" + user.shareCode } };
+                    return new JObject { { "link", "https://share.example/puzzle/" + user.shareCode } };
                 case "share/installCount":
                     if ((q.Value<long?>("userId") ?? 0) != user.userId)
                         throw new Refused("not the signed-in user");
@@ -478,7 +478,7 @@ namespace GameServer
             JArray levels = new JArray();
             foreach (JToken board in BoardsFor(language))
                 levels.Add(new JObject { { "levelHash", Md5((string)board["board"]) }, { "difficulty", board["difficulty"] } });
-            return new JObject { { "language", language }, { "applicationId", 1 }, { "namespace", "wordbrain" }, { "levels", levels } };
+            return new JObject { { "language", language }, { "applicationId", 1 }, { "namespace", "levels" }, { "levels", levels } };
         }
 
         // ---- Purchases ----

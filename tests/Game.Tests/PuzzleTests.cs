@@ -272,7 +272,7 @@ public class PuzzleTests : GameStart
     {
         StartGame();
         Assert.True(Engine.RunUntil(() => ShareTheLove.HasShareLink, 0.5f));
-        Assert.StartsWith("https://share.example/wordbrain/", ShareTheLove.ShareLink);
+        Assert.StartsWith("https://share.example/puzzle/", ShareTheLove.ShareLink);
         Engine.Run(0.2f);
         Assert.Null(Object.FindObjectOfType<InviteFriendsAlertView>());
 
