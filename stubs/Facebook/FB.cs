@@ -26,16 +26,16 @@ namespace Facebook.Unity
         // Graph products by object id: page url and USD price.
         public static readonly Dictionary<string, KeyValuePair<string, double>> Products = new Dictionary<string, KeyValuePair<string, double>>
         {
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_1", Product("WordBrainHintPack1", 0.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_2", Product("WordBrainHintPack2", 2.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_3", Product("WordBrainHintPack3", 4.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_4", Product("WordBrainHintPack4", 9.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_1_SALE", Product("WordBrainHintPack1sale", 0.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_2_SALE", Product("WordBrainHintPack2sale", 1.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_3_SALE", Product("WordBrainHintPack3sale", 2.99) },
-            { "FACEBOOK_GRAPH_ID_HINT_PACK_4_SALE", Product("WordBrainHintPack4sale", 4.99) },
-            { "FACEBOOK_GRAPH_ID_WELCOME_SALE", Product("WordBrainWelcomeSale", 0.99) },
-            { "FACEBOOK_GRAPH_ID_PACK_COMPLETED_SALE", Product("WordBrainMinotaurPackCompletedSale", 1.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_1", Product("HintPack1", 0.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_2", Product("HintPack2", 2.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_3", Product("HintPack3", 4.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_4", Product("HintPack4", 9.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_1_SALE", Product("HintPack1sale", 0.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_2_SALE", Product("HintPack2sale", 1.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_3_SALE", Product("HintPack3sale", 2.99) },
+            { "FACEBOOK_GRAPH_ID_HINT_PACK_4_SALE", Product("HintPack4sale", 4.99) },
+            { "FACEBOOK_GRAPH_ID_WELCOME_SALE", Product("WelcomeSale", 0.99) },
+            { "FACEBOOK_GRAPH_ID_PACK_COMPLETED_SALE", Product("PackCompletedSale", 1.99) },
         };
 
         // Every feed post or photo upload made: the Graph path and its form data.
