@@ -4,6 +4,7 @@
 // The HTTP method is taken as any enum value (the game's HttpMethod) and callbacks as plain delegates,
 // since the game holds the SDK's own delegate and result types.
 using System;
+using System.Buffers.Text;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
@@ -22,6 +23,13 @@ namespace Facebook.Unity
         public static string Currency = "USD";
         public static double UsdExchangeInverse = 1.0;
         public static string AppSecret = "stand-in-secret";
+
+        /// <summary>A signed request's signature of its payload: HMAC-SHA256 with the app secret, base64url.</summary>
+        public static string Signature(string payload)
+        {
+            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(AppSecret)))
+                return Base64Url.EncodeToString(hmac.ComputeHash(Encoding.UTF8.GetBytes(payload)));
+        }
 
         // Graph products by object id: page url and USD price.
         public static readonly Dictionary<string, KeyValuePair<string, double>> Products = new Dictionary<string, KeyValuePair<string, double>>
@@ -225,16 +233,8 @@ namespace Facebook.Unity
             Dictionary<string, object> payload = new Dictionary<string, object>(payment);
             payload["algorithm"] = "HMAC-SHA256";
             payload["issued_at"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            string body = Base64Url(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(payload)));
-            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(FacebookStandIn.AppSecret)))
-            {
-                return Base64Url(hmac.ComputeHash(Encoding.UTF8.GetBytes(body))) + "." + body;
-            }
-        }
-
-        static string Base64Url(byte[] bytes)
-        {
-            return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
+            string body = Base64Url.EncodeToString(Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(payload)));
+            return FacebookStandIn.Signature(body) + "." + body;
         }
 
         static Dictionary<string, object> Error(string message)

@@ -491,7 +491,7 @@ namespace GameServer
             string name = q.Value<string>("product");
             JToken product = JArray.Parse(ServerData.Products).FirstOrDefault(p => name != null && ((string)p["name"] == name || (string)p["foreignId"] == name));
             string[] signed = (JObject.Parse(q.Value<string>("receipt") ?? "{}").Value<string>("Payload") ?? "").Split('.');
-            JObject payment = signed.Length == 2 && signed[0] == Signature(signed[1]) ? JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(signed[1]))) : null;
+            JObject payment = signed.Length == 2 && signed[0] == Facebook.Unity.FacebookStandIn.Signature(signed[1]) ? JObject.Parse(Encoding.UTF8.GetString(Base64Url.DecodeFromChars(signed[1]))) : null;
             string key = payment != null && payment.Value<string>("status") == "completed" ? payment.Value<string>("payment_id") : null;
             if (product == null || key == null || state.consumed.Contains(key))
                 return new JObject { { "verified", false } };
@@ -535,12 +535,6 @@ namespace GameServer
                 if (isFree(code.ToString()))
                     return code.ToString();
             }
-        }
-
-        private static string Signature(string payload)
-        {
-            using (HMACSHA256 hmac = new HMACSHA256(Encoding.UTF8.GetBytes(Facebook.Unity.FacebookStandIn.AppSecret)))
-                return Base64Url.EncodeToString(hmac.ComputeHash(Encoding.UTF8.GetBytes(payload)));
         }
 
         private static string Md5(string text)
