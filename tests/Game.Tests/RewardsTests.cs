@@ -92,7 +92,8 @@ public class RewardsTests : GameStart, IDisposable
         Assert.True(Sent("events", "store_level"));
         Assert.Equal(3, Server.Received.Count(request => request.Path == "game/syreza/useHint"));
         // The store came up over the level, which is as it was when the player comes back.
-        NavigationManager.Instance.Pop();
+        GameObject.Find("CloseButton").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal("Board", CurrentView);
         Assert.Equal(2, Object.FindObjectsOfType<TileController>().Count(t => !t.found));
         Assert.Empty(Engine.Exceptions);
     }

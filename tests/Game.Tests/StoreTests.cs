@@ -113,6 +113,8 @@ public class StoreTests : GameStart, IDisposable
         Press("StoreButton");
         Assert.Equal("Store", CurrentView);
         Assert.Equal(new[] { "25 Hints  €0.89", "75 Hints  €2.69", "200 Hints  €4.49", "500 Hints  €8.99" }, Rows());
+        Assert.Equal(new[] { "CloseButton", "ProductRow", "ProductRow", "ProductRow", "ProductRow" },
+            Object.FindObjectOfType<StoreController>().GetComponentsInChildren<Button>(true).Select(button => button.name).OrderBy(name => name));
 
         FacebookStandIn.PayAnswersPaid = true;
         Tap("25 Hints");
@@ -127,6 +129,8 @@ public class StoreTests : GameStart, IDisposable
         Assert.Equal(2, Server.Received.Count(request => request.Path == "commerce/details"));
         // The same signed payment sent again is refused.
         Assert.False(Verified("hint_pack_1", PaidReceipt("hint_pack_1")));
+        Press("CloseButton");
+        Assert.Equal("MainMenu", CurrentView);
         Assert.Empty(Engine.Exceptions);
     }
 
