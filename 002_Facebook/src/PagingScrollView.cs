@@ -45,9 +45,9 @@ public class PagingScrollView : MonoBehaviour {
 		horizontal = scrollRect.horizontal;
 		vertical = scrollRect.vertical;
 		currentPage = 0;
-		// The page count comes only from content width, even for vertical scrolling. For example,
+		// The page count comes from the content size along the scrolling axis. For example,
 		// 1920 / 640 gives 3 pages.
-		pages = (int)Mathf.Round(scrollRect.content.sizeDelta.x / pageSize.x);
+		pages = (int)Mathf.Round(vertical ? scrollRect.content.sizeDelta.y / pageSize.y : scrollRect.content.sizeDelta.x / pageSize.x);
 		
 		if (horizontal && vertical) Debug.LogWarning("ScrollRect has both horizontal and vertical scrolling enabled. Please pick one!");
 	}
@@ -101,14 +101,18 @@ public class PagingScrollView : MonoBehaviour {
 			}
 			else if (horizontal)
 			{
-				// A slow drag snaps to the nearest page, which is not clamped, so content dragged
-				// past either end can pick an out-of-range page.
+				// A slow drag snaps to the nearest page, clamped like a swipe, so content dragged
+				// past either end snaps back to the first or last page.
 				currentPage = (int)Mathf.Round(-pos.x / pageSize.x);
+				currentPage = Mathf.Min(pages-1, currentPage);
+				currentPage = Mathf.Max(0, currentPage);
 				target.x = -pageSize.x * currentPage;
 			}
 			else if (vertical)
 			{
 				currentPage = (int)Mathf.Round(-pos.y / pageSize.y);
+				currentPage = Mathf.Min(pages-1, currentPage);
+				currentPage = Mathf.Max(0, currentPage);
 				target.y = -pageSize.y * currentPage;
 			}
 			

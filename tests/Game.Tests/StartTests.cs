@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Fenlera;
 using GameServer;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -19,6 +21,51 @@ public class StartTests : GameStart
         Assert.Equal("MainMenu", NavigationManager.Instance.CurrentView.name);
         Assert.True(Math.Abs((Syreza.MasterCommanderBase.Instance.ServerLocalTime - DateTime.Now).TotalMinutes) < 1);
         Assert.Contains(Server.Received, request => request.Path == "game/syreza/readDynamicLevelDatabase");
+    }
+
+    [Fact]
+    public void ANarrowScreenGetsACanvasOfTheDefaultWidthAndTheScreensAspect()
+    {
+        new GameObject("Main Camera", typeof(Camera));
+        int width = Screen.width, height = Screen.height;
+        Screen.SetResolution(480, 800, true);
+        try
+        {
+            var canvas = (RectTransform)new GameObject("Canvas", typeof(WorldSpaceCanvasResizer)).transform;
+            Engine.Step();
+            Assert.Equal(640f, canvas.sizeDelta.x);
+            Assert.Equal(640f * 800 / 480, canvas.sizeDelta.y, 2);
+        }
+        finally
+        {
+            Screen.SetResolution(width, height, true);
+        }
+    }
+
+    [Fact]
+    public void APagedViewCountsItsPagesDownItsHeightAndASlowDragPastTheLastSnapsBackToIt()
+    {
+        new GameObject("Main Camera", typeof(Camera), typeof(CameraController));
+        var scroll = new GameObject("Pages", typeof(ScrollRect)).GetComponent<ScrollRect>();
+        scroll.content = (RectTransform)new GameObject("Content").transform;
+        scroll.content.sizeDelta = new Vector2(100f, 300f);
+        scroll.horizontal = false;
+        var view = scroll.gameObject.AddComponent<PagingScrollView>();
+        view.pageSize = new Vector2(100f, 100f);
+        view.PageChanged += page => { };
+        Engine.Step();
+        view.GoToPage(2);
+        Assert.Equal(2, view.currentPage);
+
+        // 60 px in 0.4 s is slower than a swipe; the content is left 60 past the last page.
+        view.PointerDown(null);
+        Thread.Sleep(400);
+        Input.SetMouse(new Vector3(0f, -60f), false);
+        scroll.content.localPosition = new Vector3(0f, -260f);
+        view.PointerUp(null);
+        Engine.Run(0.5f);
+        Assert.Equal(2, view.currentPage);
+        Assert.Equal(-200f, scroll.content.localPosition.y);
     }
 
     private class FakeSystem : MonoBehaviour, ILoadableSystem

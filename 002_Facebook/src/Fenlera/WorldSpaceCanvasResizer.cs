@@ -48,9 +48,9 @@ namespace Fenlera
 			canvas.position = Vector3.zero;
 			if (Screen.width < DefaultWidth)
 			{
-				// On narrow screens the height follows the orthographic camera, which is twice the
-				// orthographicSize tall. For example, a size of 5 gives 10.
-				ResizeCanvas(DefaultWidth, Camera.main.orthographicSize * 2);
+				// On narrow screens the width stays at the default and the height follows the aspect
+				// ratio. For example, 480x800 gives 640x1066.7.
+				ResizeCanvas(DefaultWidth, DefaultWidth * ((float)Screen.height / (float)Screen.width));
 			}
 			else if ((Screen.width == 1536) && (Screen.height == 2048)) // iPad with 2048 x 1536  
 			{
