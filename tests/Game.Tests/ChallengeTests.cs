@@ -321,6 +321,18 @@ public class ChallengeTests : GameStart
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void OnARetinaScreenAnImageTakesItsHDSpriteWithTheSamePivot()
+    {
+        Resources.Put("hd/stamps-hd", new TextAsset());
+        var image = new GameObject("Tick", typeof(Image)).GetComponent<Image>();
+        image.sprite = Sprite.Create(new Texture2D(64, 64) { name = "stamps" }, new Rect(0f, 0f, 32f, 16f), new Vector2(0.5f, 0.5f));
+
+        SpriteManager.Instance.SetSpriteOnImage(image);
+        Assert.Equal("stamps-hd", image.sprite.texture.name);
+        Assert.Equal(new Vector2(32f, 16f), image.sprite.pivot);
+    }
+
     // ---- J18 Campaign ----
 
     private static CampaignMainButton CampaignButton

@@ -140,7 +140,9 @@ namespace Syreza
 					border *= hdScaleFactor;
 				}
 
-				sprite2 = Sprite.Create (hDTexture, rect, sprite.pivot, pixelsPerUnit, 0, SpriteMeshType.FullRect, border);
+				// The pivot is kept in pixels, while Create takes it normalized to the rect.
+				Vector2 pivot = new Vector2(sprite.pivot.x / sprite.textureRect.width, sprite.pivot.y / sprite.textureRect.height);
+				sprite2 = Sprite.Create (hDTexture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.FullRect, border);
 				// The key is the original texture name plus sprite name, so each sprite is built
 				// once and later calls return the cached instance.
 				loadedSprites.Add(key, sprite2);
