@@ -191,7 +191,7 @@ public class iOSMigrator : MonoBehaviour {
 			int currentPack = 1;
 			int currentLevelInPack = 1;
 			// Packs are scanned in order from 1 and the scan stops at the first pack whose level 1
-			// was never stored.
+			// was never stored, or after the first pack left unfinished.
 			while (PackPlayed(language, currentPack)) {
 				//Check level completion and update currentLevelInPack.
 				while (LevelPlayed (LevelKey (language, currentPack, currentLevelInPack))) {
@@ -211,6 +211,9 @@ public class iOSMigrator : MonoBehaviour {
 				if (allLevelsInPackDone) {
 					packsPlayed++;
 					currentLevelInPack = 1;
+				} else {
+					//Unfinished pack: its level is the level within, so later packs are not scanned
+					break;
 				}
 				//Iterate
 				currentPack++;

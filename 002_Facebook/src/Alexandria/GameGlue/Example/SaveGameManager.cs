@@ -16,8 +16,8 @@ namespace Alexandria.GameGlue.Example
       switch (flag)
       {
         case EventTypes.eGameEvent.LevelWon:
-          // Post-increment stores the level before raising it.
-          PlayerPrefs.SetInt("Level", CurrentLevel++);
+          // Pre-increment raises the level before storing it, so the next level is saved.
+          PlayerPrefs.SetInt("Level", ++CurrentLevel);
           break;
       }
     }
