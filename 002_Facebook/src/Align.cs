@@ -68,8 +68,9 @@ public class Align : MonoBehaviour {
 
         if(compensateCenterPivot)
         {
-            // Here the neighbour's half width is subtracted, not this object's.
-            positionX -= rect1.sizeDelta.x / 2;
+            var rect2 = transform as RectTransform;
+            // Half of this object's own width moves a centre pivot to its right edge.
+            positionX -= rect2.sizeDelta.x / 2;
         }
 
         positionX -= paddingRight;

@@ -22,12 +22,12 @@ public class SolvedByController : MonoBehaviour
 		{
 			int solvedCount = MasterCommander.Instance.LevelManager.GetSolvedBy(currentPack.Value, currentLevel.Value);
 			// Zero is taken to mean no cached count, so the value is fetched and the label set
-			// when the callback runs.
+			// when the callback runs, if this level is still the one shown.
 			if (solvedCount == 0)
 			{
 				MasterCommander.Instance.LevelManager.GetSolvedBy(currentPack.Value, currentLevel.Value, (count) =>
 				{
-					if (solvedByLabel != null)
+					if (solvedByLabel != null && this.currentLevel == currentLevel && this.currentPack == currentPack)
 						solvedByLabel.text = count.ToString();
 				});
 			}

@@ -28,9 +28,9 @@ public class ThemeImage : MonoBehaviour {
 
                 foreach (Sprite sprite in config.sprites)
                 {
-                    // A variant name is the sprite name plus the theme name with no separator:
-                    // "Button" under Christmas must be "ButtonChristmas" in the config.
-                    if (sprite.name == image.sprite.name + ThemeManager.currentLayoutType.ToString())
+                    // A variant name is the unthemed sprite name plus the theme name with no
+                    // separator: "Button" under Christmas must be "ButtonChristmas" in the config.
+                    if (sprite.name == (originalSprite != null ? originalSprite : image.sprite).name + ThemeManager.currentLayoutType.ToString())
                     {
                         // Only the sprite before the first swap is kept, so None restores the
                         // unthemed sprite.

@@ -25,7 +25,7 @@ public class ThemeManager : MonoBehaviour
     public static ThemeLayoutType currentLayoutType { get; private set; }
 
     /// <summary>
-    /// A hyphen plus the theme name, for example "-Easter"; empty when the property is empty.
+    /// A hyphen plus the theme name, for example "-Easter"; empty when no theme is active.
     /// </summary>
     public static string suffix = string.Empty;
 
@@ -54,9 +54,10 @@ public class ThemeManager : MonoBehaviour
         }
 
         ThemeLayoutType type = ThemeLayoutType.None;
+        suffix = string.Empty;
         foreach (ThemeLayoutType layoutType in System.Enum.GetValues(typeof(ThemeLayoutType)))
         {
-            if (layoutType.ToString() == theme)
+            if (layoutType != ThemeLayoutType.None && layoutType.ToString() == theme)
             {
                 type = layoutType;
                 suffix = "-" + layoutType.ToString();

@@ -53,10 +53,10 @@ namespace Syreza
 				transitionTime += Time.deltaTime;
 
 				// The curve runs from 0 at time 0 to 1 at transitionTimeTarget, so the elapsed
-				// seconds are evaluated directly; past the end it clamps at 1, so the last frame
-				// lands on the target colours.
+				// seconds are evaluated directly; from the end on it is 1, so the last frame
+				// lands on the target colours, also for a transition time of zero.
 				AnimationCurve curve = AnimationCurve.EaseInOut(0f, 0f, transitionTimeTarget, 1f);
-				float inter = curve.Evaluate (transitionTime);
+				float inter = transitionTime >= transitionTimeTarget ? 1f : curve.Evaluate (transitionTime);
 
 				gradientTopColor = Color32.Lerp(startTopColor, targetTopColor, inter);
 				gradientBottomColor = Color32.Lerp(startBottomColor, targetBottomColor, inter);

@@ -1,5 +1,6 @@
 using Fenlera;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using UnityEngine;
 
 namespace Syreza
@@ -18,8 +19,8 @@ namespace Syreza
 
         public void Show(SnackbarData data)
         {
-            // Only keep one of each snackbar message
-            var sameMessageExistingSnackbar = snackbarQueue.Find(x => x.GetMessage() == data.message);
+            // Only keep one of each snackbar message, compared as Snackbar.Init shows it
+            var sameMessageExistingSnackbar = snackbarQueue.Find(x => x.GetMessage() == Regex.Unescape(data.message.ToLower()).ToUpper());
             // A message already queued, including the one on screen, is dropped rather than queued
             // twice.
             if (sameMessageExistingSnackbar == null)
