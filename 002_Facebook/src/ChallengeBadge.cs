@@ -21,6 +21,14 @@ public class ChallengeBadge: MonoBehaviour {
 		LanguageChangedEvent (MasterCommander.Instance.Localization.language);
 	}
 
+	void OnDestroy () {
+		// The live Localization is looked up, as Instance would make a new one during shutdown.
+		Localization localization = FindObjectOfType<Localization> ();
+		if (localization != null) {
+			localization.LocalizationChanged -= LanguageChangedEvent;
+		}
+	}
+
 	void LanguageChangedEvent(Language language) {
 		string badgKey = "main_view_challenge_button_badge";
 		string dailyChallengeTutorialHintBadge = "main_view_challenge_button_free_hints";

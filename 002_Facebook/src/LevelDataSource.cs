@@ -20,6 +20,7 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 
 	int? m_packId;
 	ILevelManager m_levelManager;
+	System.Action<Pack> m_levelSetUpdated;
 
 	void Awake ()
 	{
@@ -31,11 +32,21 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 	{
 		// Keeps the shown pack inside the known range when the level set changes, e.g. pack 5 with
 		// 5 packs becomes 4.
-		LevelManager.Instance.LevelSetUpdated += (pack) => {
+		m_levelSetUpdated = (pack) => {
 			if (m_levelManager != null) {
 				m_packId = Mathf.Min (pack.Id, m_levelManager.GetPackCount () - 1);
 			}
 		};
+		LevelManager.Instance.LevelSetUpdated += m_levelSetUpdated;
+	}
+
+	void OnDestroy ()
+	{
+		// The live LevelManager is looked up, as Instance would make a new one during shutdown.
+		LevelManager levelManager = FindObjectOfType<LevelManager> ();
+		if (levelManager != null) {
+			levelManager.LevelSetUpdated -= m_levelSetUpdated;
+		}
 	}
 
 	void OnEnable ()

@@ -51,6 +51,16 @@ public class StampCard : MonoBehaviour
 	{
 		MasterCommander.Instance.ChallengeDataManager.StampsConverted += StampsConverted;
 	}
+
+	void OnDestroy()
+	{
+		// The live data manager is looked up, as Instance would make a new one during shutdown.
+		ChallengeDataManager challengeDataManager = FindObjectOfType<ChallengeDataManager>();
+		if (challengeDataManager != null)
+		{
+			challengeDataManager.StampsConverted -= StampsConverted;
+		}
+	}
     
 
 	public void Init()

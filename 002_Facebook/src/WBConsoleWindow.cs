@@ -44,7 +44,7 @@ public class WBConsoleWindow : ConsoleWindow {
 		// can run at once.
 		MessageBroker.Default.Receive<TorroVel.Settings>().Subscribe(settings => {
 			StartCoroutine(CheckAds());
-        });
+        }).AddTo(this);
 	}
 
 	/// <summary>
@@ -170,9 +170,9 @@ public class WBConsoleWindow : ConsoleWindow {
     }
 
     private WBGameController GetGameController() {
-        // Caches the lookup. While nothing is found it stays null and FindObjectOfType runs again
-        // on every GUI pass.
-        return _controller ?? (_controller = FindObjectOfType<WBGameController>());
+        // Caches the lookup. While nothing is found, or the cached one was destroyed, FindObjectOfType
+        // runs again on every GUI pass.
+        return _controller != null ? _controller : (_controller = FindObjectOfType<WBGameController>());
     }
 
     private FirebaseMessaging GetFirebaseMessaging() {

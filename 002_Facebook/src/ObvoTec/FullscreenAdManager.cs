@@ -66,9 +66,13 @@ namespace ObvoTec
                     var placement = new T();
                     placement.Initialize(placementConfiguration);
                     placement.SetupEventListeners();
-                    // A later placement with the same name replaces the earlier one, but its
-                    // listeners stay attached since only stored placements get removed in
-                    // Terminate.
+                    // A later placement with the same name replaces the earlier one; its listeners
+                    // are removed here, since Terminate only walks the stored placements.
+                    T replaced;
+                    if (m_placements.TryGetValue(placement.Name, out replaced))
+                    {
+                        replaced.RemoveEventListeners();
+                    }
                     m_placements[placement.Name] = placement;
                 }
             }
