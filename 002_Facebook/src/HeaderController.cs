@@ -137,7 +137,7 @@ public class HeaderController : MonoBehaviour {
 		if( callback != null ){
 			backButtonCallback = callback;
 		}else{
-			Debug.LogError ("Tried to register back button callback without unregistering previous! "+callback.GetType().Name);
+			Debug.LogError ("Tried to register a null back button callback!");
 			throw new UnityException();
 		}
 	}

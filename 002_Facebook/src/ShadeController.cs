@@ -51,7 +51,11 @@ public class ShadeController : MonoBehaviour
         if (wbVc != null && wbVc.UseModalShade)
         {
             isModalShowing = false;
-            FadeOut();
+            // An alert still open above the modal keeps the shade up.
+            if (!isAlertShowing)
+            {
+                FadeOut();
+            }
         }
     }
 

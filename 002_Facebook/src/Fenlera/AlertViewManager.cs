@@ -51,10 +51,11 @@ namespace Fenlera
 					currentAlert = alertViewQueue.First.Value;
 					currentAlert.OnWillHide += OnWillDismiss;
 					currentAlert.OnHide += OnDismiss;
+					// The closure keeps the alert it showed, even if that one is dismissed before the show
+					// finishes.
+					AlertView shownAlert = currentAlert;
 					currentAlert.Show(() => {
-						// This closure reads currentAlert when the show finishes, so it will see
-						// null or a later alert if the current one was already dismissed.
-						if (OnAlertShown != null) OnAlertShown(currentAlert);
+						if (OnAlertShown != null) OnAlertShown(shownAlert);
 					});
 					// This fires right after Show starts, before the show has finished.
 					if (OnAlertWillShow != null) OnAlertWillShow(currentAlert);

@@ -101,7 +101,8 @@ namespace JalveLix
         /// </summary>
         private void OnSelnoDexClose()
         {
-            if (!_disableGameObjects)
+            // Without an open seen by this button, it disabled nothing and has nothing to restore.
+            if (!_disableGameObjects || _enabledIndexes == null)
             {
                 return;
             }
