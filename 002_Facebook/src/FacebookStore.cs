@@ -344,10 +344,10 @@ public class FacebookStore : IStore, IStoreExtension
         _currencyDataTable["CHF"] = new CurrencyData {Symbol = "Fr.", IsPre = false};
         _currencyDataTable["NIO"] = new CurrencyData {Symbol = "C$", IsPre = true};
         _currencyDataTable["JPY"] = new CurrencyData {Symbol = "¥", IsPre = true};
-        _currencyDataTable["ISK"] = new CurrencyData {Symbol = "kr;", IsPre = false};
+        _currencyDataTable["ISK"] = new CurrencyData {Symbol = "kr", IsPre = false};
         _currencyDataTable["TWD"] = new CurrencyData {Symbol = "NT$", IsPre = true};
         _currencyDataTable["NZD"] = new CurrencyData {Symbol = "NZ$", IsPre = true};
-        _currencyDataTable["CZK"] = new CurrencyData {Symbol = "Kč;", IsPre = true};
+        _currencyDataTable["CZK"] = new CurrencyData {Symbol = "Kč", IsPre = true};
         _currencyDataTable["AUD"] = new CurrencyData {Symbol = "A$", IsPre = true};
         _currencyDataTable["THB"] = new CurrencyData {Symbol = "฿", IsPre = true};
         _currencyDataTable["BOB"] = new CurrencyData {Symbol = "Bs", IsPre = true};
@@ -367,7 +367,7 @@ public class FacebookStore : IStore, IStoreExtension
         _currencyDataTable["CAD"] = new CurrencyData {Symbol = "C$", IsPre = true};
         _currencyDataTable["LVL"] = new CurrencyData {Symbol = "Ls", IsPre = true};
         _currencyDataTable["INR"] = new CurrencyData {Symbol = "₹", IsPre = true};
-        _currencyDataTable["LTL"] = new CurrencyData {Symbol = "Lt;", IsPre = false};
+        _currencyDataTable["LTL"] = new CurrencyData {Symbol = "Lt", IsPre = false};
         _currencyDataTable["KRW"] = new CurrencyData {Symbol = "₩", IsPre = true};
         _currencyDataTable["GTQ"] = new CurrencyData {Symbol = "Q", IsPre = true};
         _currencyDataTable["AED"] = new CurrencyData {Symbol = "AED", IsPre = false};

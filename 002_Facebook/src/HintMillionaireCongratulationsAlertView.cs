@@ -129,9 +129,9 @@ public class HintMillionaireCongratulationsAlertView : ChoiceAlertViewNew
 
     private void SaveUserData()
     {
-        // Only the day of the year is stored, with no year. The same day number in a later year
-        // also counts as today.
-        PlayerPrefs.SetInt(LAST_SUBMITTED_FORM_KEY, System.DateTime.Now.DayOfYear);
+        // The year and the day of the year are stored as one number, e.g. 2024060 for 29 February
+        // 2024, so the same day number in a later year does not count as today.
+        PlayerPrefs.SetInt(LAST_SUBMITTED_FORM_KEY, System.DateTime.Now.Year * 1000 + System.DateTime.Now.DayOfYear);
         PlayerPrefs.SetString(USER_NAME_KEY, m_nameNativeInputField.text);
         PlayerPrefs.SetString(USER_EMAIL_KEY, m_emailNativeInputField.text);
         PlayerPrefs.SetString(USER_MESSAGE_KEY, m_messageNativeInputField.text);
@@ -146,9 +146,8 @@ public class HintMillionaireCongratulationsAlertView : ChoiceAlertViewNew
 
     public static bool HasSubmittedFormToday()
     {
-        // The -1 default never equals a day of the year, which runs from 1 to 366, so a form that
-        // was never sent returns false.
-        return PlayerPrefs.GetInt(LAST_SUBMITTED_FORM_KEY, -1) == System.DateTime.Now.DayOfYear;
+        // The -1 default never equals a stored date, so a form that was never sent returns false.
+        return PlayerPrefs.GetInt(LAST_SUBMITTED_FORM_KEY, -1) == System.DateTime.Now.Year * 1000 + System.DateTime.Now.DayOfYear;
     }
 
     public static bool HasSubmittedFormAtLeastOnce()

@@ -115,10 +115,12 @@ public class HintsPurchasedAnimation : MonoBehaviour
             float posy = Mathf.Sin(angle) * radius;
 
             hint.transform.DOMove(new Vector3(posx, posy, 0f), 0.5f).SetEase(Ease.OutExpo);
-            hint.transform.DORotate(new Vector3(0f, 0f, Random.Range(-60f, 20f)), 0.5f).SetEase(Ease.OutBack);
-            AnimateHint(hint.transform, finalPosition, () => {
-                // Counts down as hints arrive; the wait below ends when the count reaches zero.
-                --activeHints;
+            // The flight starts when the burst ends, so the two never move the hint at once.
+            hint.transform.DORotate(new Vector3(0f, 0f, Random.Range(-60f, 20f)), 0.5f).SetEase(Ease.OutBack).OnComplete(() => {
+                AnimateHint(hint.transform, finalPosition, () => {
+                    // Counts down as hints arrive; the wait below ends when the count reaches zero.
+                    --activeHints;
+                });
             });
         }
 

@@ -69,9 +69,9 @@ public class LANSAVANUtils
 	private static float GetAspectValue()
 	{
 		float aspect;
-		// Only plain Portrait divides height by width. Every other orientation, including
-		// PortraitUpsideDown, divides width by height and gives a value below 1.
-		if(Screen.orientation == ScreenOrientation.Portrait)
+		// Both portrait orientations divide height by width; every other orientation divides width
+		// by height.
+		if(Screen.orientation == ScreenOrientation.Portrait || Screen.orientation == ScreenOrientation.PortraitUpsideDown)
 		{
 			aspect = ((float)Screen.height) / ((float)Screen.width);
 		}else

@@ -17,7 +17,7 @@ public static class OfferTimeRemainingExtension
                 localization.GetUpperCaseString("ends_in"), useBreakLine ? "\n" : " ", days,
                 localization.GetUpperCaseString(days > 1 ? "full_days" : "full_day"));
         }
-        else if (remaining.TotalHours > 1)
+        else if (remaining.TotalHours >= 1)
         {
             // Between 1 and 24 hours shows total hours plus minutes, so 5h07m reads "5 H 07 M".
             timeString = string.Format(

@@ -18,7 +18,10 @@ namespace WordGenius
 
 		public static int GetPackIdForWeeklyChallenge(){
             // Example: week 10 of 2017 gives 10000 + 10 + 200 = 10210.
-            return 10000 + CurrentWeekNumber() + (100 * (DateTime.Now.Year-2015));
+            int weekNumber = CurrentWeekNumber();
+            // Early January days still in the previous year's last week keep that year.
+            int year = (weekNumber >= 52 && DateTime.Now.Month == 1) ? DateTime.Now.Year - 1 : DateTime.Now.Year;
+            return 10000 + weekNumber + (100 * (year-2015));
 		}
 
 		public static int GetRandomSeedCurrentChallenge(){
