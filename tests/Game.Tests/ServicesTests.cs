@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -97,6 +98,30 @@ public class ServicesTests : GameStart
         notifications.AskUserToEnableNotifications();
         Assert.True(Alerts.IsShowingAlert);
         Assert.False(UserProperties.Instance.HasEnabledNotifications);
+    }
+
+    [Fact]
+    public void ADeclinedOptInWaitsItsRetryTimeThoughTheDevicesLocaleChanges()
+    {
+        StartAsPlayerToAskForNotifications();
+        NotificationController notifications = MasterCommander.Instance.NotificationController;
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+            notifications.AskUserToEnableNotifications();
+            ((ChoiceAlertViewNew)Alerts.CurrentAlert).Cancel();
+            Engine.Step();
+
+            // The same day and month, but the year counts in the Buddhist era.
+            CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+            notifications.AskUserToEnableNotifications();
+            Assert.False(Alerts.IsShowingAlert);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

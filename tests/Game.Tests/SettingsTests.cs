@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using System.Xml.Linq;
 using Fenlera;
 using GameServer;
@@ -210,6 +212,25 @@ public class SettingsTests : GameStart
         Assert.False(Enabled("{ 'Enabled': true, 'Conditions': [" + payer + "], 'ConditionGroup': [{ 'Conditions': [" + fewHints + "] }] }"));
         Assert.False(Enabled("{ 'Enabled': true, 'Conditions': [{ 'Identifier': 'NoSuchCondition', 'Value': true }] }"));
         Assert.False(Enabled("{ 'Enabled': true, 'Conditions': [{ 'Identifier': 'HintBalance', 'Operator': '~', 'Value': 10 }] }"));
+    }
+
+    [Fact]
+    public void ConditionsAreFoundThoughAGameAssemblyHasATypeThatFailsToLoad()
+    {
+        // A plugin's type whose base type is in a library the build left out.
+        var missing = new PersistedAssemblyBuilder(new AssemblyName("MissingPlugin"), typeof(object).Assembly);
+        TypeBuilder pluginBase = missing.DefineDynamicModule("MissingPlugin").DefineType("PluginBase", TypeAttributes.Public);
+        pluginBase.CreateType();
+        var plugin = new PersistedAssemblyBuilder(new AssemblyName("Assembly-CSharp-firstpass"), typeof(object).Assembly);
+        plugin.DefineDynamicModule("Assembly-CSharp-firstpass").DefineType("PluginView", TypeAttributes.Public, pluginBase).CreateType();
+        var image = new MemoryStream();
+        plugin.Save(image);
+        Assembly.Load(image.ToArray());
+        // The registry scans on its next lookup, as in a new process.
+        typeof(ConditionRegistry).GetField("s_initialised", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+
+        StartGame();
+        Assert.True(Enabled("{ 'Enabled': true, 'Conditions': [{ 'Identifier': 'PlatformIs', 'Value': 'facebook' }] }"));
     }
 
     private static T Asset<T>(params (string field, object value)[] fields) where T : ScriptableObject

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
 using UnityEngine;
@@ -28,7 +29,8 @@ namespace Fenlera {
                 try {
                     types = assembly.GetTypes();
                 } catch (System.Reflection.ReflectionTypeLoadException e) {
-                    types = e.Types;
+                    // The types that failed to load are null entries here.
+                    types = e.Types.Where(t => t != null).ToArray();
                 }
                 foreach (Type type in types)
                 {
@@ -396,9 +398,10 @@ namespace Fenlera {
             if (PlayerPrefs.HasKey(key))
             {
                 var format = PlayerPrefs.GetString(key);
-                // Round-trips the text written by ScheduleNextRetryTime using the current culture
-                // on both sides.
-                nextRetryTime = DateTime.Parse(format);
+                // Round-trips the text written by ScheduleNextRetryTime using the invariant culture
+                // on both sides, so a change of device locale reads the same time. Text that does
+                // not parse counts as no stored time.
+                DateTime.TryParse(format, CultureInfo.InvariantCulture, DateTimeStyles.None, out nextRetryTime);
                 nextRetryTime = nextRetryTime.Add(m_intervals[interval].ToTimeSpan());
             }
             return DateTime.Now >= nextRetryTime;
@@ -414,7 +417,7 @@ namespace Fenlera {
         /// </summary>
         public void ScheduleNextRetryTime(string id)
         {
-            PlayerPrefs.SetString(GetKey(id), DateTime.Now.ToString());
+            PlayerPrefs.SetString(GetKey(id), DateTime.Now.ToString(CultureInfo.InvariantCulture));
 
             var currentInterval = GetIntervalIndex(id);
             PlayerPrefs.SetInt(GetIntervalKey(id), ++currentInterval);
