@@ -223,6 +223,13 @@ public class StoreTests : GameStart, IDisposable
     }
 
     [Fact]
+    public void APriceWithoutAStoreCurrencyTakesTheCurrencyOfThePhonesCountry()
+    {
+        Assert.Equal(new[] { "CAD", "CAD", "CHF", "CHF", "CHF" },
+            new[] { "en_CA", "fr_CA", "de_CH", "it_CH", "de_LI" }.Select(CurrencyHelper.GetCurrencyCode));
+    }
+
+    [Fact]
     public void MobileBillingStaysOffOnTheWebBuild()
     {
         StartWithStore();
