@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Fenlera;
@@ -66,6 +67,22 @@ public class StartTests : GameStart
         Engine.Run(0.5f);
         Assert.Equal(2, view.currentPage);
         Assert.Equal(-200f, scroll.content.localPosition.y);
+    }
+
+    [Fact]
+    public void AScreenshotSplashLoadedAfterTheFirstFrameShowsForHalfASecond()
+    {
+        var splashController = new GameObject("SplashController").AddComponent<SplashControllerBase>();
+        splashController.splash = new GameObject("Splash").AddComponent<Image>();
+        Engine.Step();
+        Assert.False(splashController.splash.gameObject.activeInHierarchy);
+
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "splashScreenshot"), new byte[0]);
+        splashController.StartCoroutine(splashController.LoadSplash(null));
+        Assert.True(splashController.splash.gameObject.activeInHierarchy);
+        Assert.NotNull(splashController.splash.sprite);
+        Engine.Run(0.6f);
+        Assert.True(splashController.splash == null);
     }
 
     private class FakeSystem : MonoBehaviour, ILoadableSystem

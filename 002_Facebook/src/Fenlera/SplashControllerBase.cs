@@ -28,10 +28,10 @@ public class SplashControllerBase : MonoBehaviour {
 	static extern void _RemoveSplashScreen(float duration);
 	
 	/// <summary>
-	/// Removes the splash image on the first frame.
+	/// Hides the splash image on the first frame; LoadSplash shows it again.
 	/// </summary>
 	IEnumerator Start() {
-		Destroy(splash.gameObject);
+		splash.gameObject.SetActive(false);
 		yield return null;
 	}
 
@@ -63,8 +63,8 @@ public class SplashControllerBase : MonoBehaviour {
 	}
 
 	public virtual void HideSplash() {
-		// This destroys the splash object, and Start destroys it as well, so anything that runs
-		// after that sees a destroyed image.
+		// This destroys the splash object, so anything that runs after that sees a destroyed
+		// image.
 		Destroy (splash.gameObject);
 	}
 
