@@ -316,9 +316,9 @@ public class GameController : MonoBehaviour, IDisplayCycle
 		int gottenPackProgress = UserProperties.Instance.playerProgress.currentPack;
 		int gottenLevelProgress = UserProperties.Instance.playerProgress.currentLevelInPack;
 		
-		// The level counts as first completed only if saved progress is not past it in either pack
-		// or level.
-		if(gottenPackProgress <= currentPack && gottenLevelProgress <= currentLevel)
+		// The level counts as first completed only if saved progress is not past it: in an earlier
+		// pack, or in this pack at this level or before.
+		if(gottenPackProgress < currentPack || (gottenPackProgress == currentPack && gottenLevelProgress <= currentLevel))
 		{
 			return true;
 		}
@@ -428,12 +428,12 @@ public class GameController : MonoBehaviour, IDisplayCycle
 		// With zero hints the store opens. A negative count does nothing.
 		if (playerProgress.hints > 0) {
 			int indexOfWordThatHintWasUsedOn = answerController.UseHint();
-			usedHintsForSession++;
 			Debug.Log("Use hint on word index " + indexOfWordThatHintWasUsedOn);
 
-			// A negative index means no word took the hint. Then nothing is charged or saved,
-			// though usedHintsForSession has already gone up.
+			// A negative index means no word took the hint. Then nothing is charged, counted or
+			// saved.
 			if(indexOfWordThatHintWasUsedOn >= 0) {
+				usedHintsForSession++;
 				Spitfire.UserMethods.UseHints(1, currentPack, currentLevel, Localization.Instance.language.value);
 				playerProgress.UseHintOnLevel (currentPack, currentLevel, indexOfWordThatHintWasUsedOn, answerController.WordCount);
 				UserProperties.Instance.Save ();

@@ -206,6 +206,22 @@ public class PlayTests : GameStart
     }
 
     [Fact]
+    public void AFirstWinInALaterPackGrowsTheBrainThoughProgressIsFurtherOnInAnEarlierPack()
+    {
+        StartGame();
+        UserProperties.Instance.playerProgress.currentLevelInPack = 2;
+        UserProperties.Instance.Save();
+        Restart();
+        int brainSize = UserProperties.Instance.playerProgress.brainSize;
+        SetBoard(1, 0, "ABCD", 2, 2, "AB", "CD");
+        WBGameController.Open(LevelManager.Instance, 1, 0);
+        Engine.Run(1f);
+        SolveRows(2, 2);
+        Engine.Run(3f);
+        Assert.True(UserProperties.Instance.playerProgress.brainSize > brainSize);
+    }
+
+    [Fact]
     public void ABoardThatCanNoLongerBeSolvedStartsTheLevelAgain()
     {
         StartGame();

@@ -369,8 +369,9 @@ namespace Syreza
 			int globalCurrentPack = userProperties.playerProgress.GetCurrentPack ();
 			int globalCurrentLevel = userProperties.playerProgress.GetCurrentLevelInPack ();
 
-			// Compares pack and level separately, not as one position in order.
-			if (globalCurrentPack <= currentPack && globalCurrentLevel <= currentLevel)
+			// Compares pack and level as one position in order: an earlier pack, or this pack at
+			// this level or before.
+			if (globalCurrentPack < currentPack || (globalCurrentPack == currentPack && globalCurrentLevel <= currentLevel))
 				return true;
 			else
 				return false;
@@ -441,11 +442,11 @@ namespace Syreza
 			// With no hints left, the store opens instead. A negative count does neither.
 			if (progress.hints > 0) {
 				int wordIndex = answerController.UseHint ();
-				usedHintsForSession++;
 				Debug.Log("Use hint on word index " + wordIndex);
-				// A negative index means no hint could be applied, so nothing is charged or
-				// reported.
+				// A negative index means no hint could be applied, so nothing is charged, counted
+				// or reported.
 				if (wordIndex >= 0) {
+					usedHintsForSession++;
 					if (currentLevelIsChallengeLevel) {
 						MasterCommander.Instance.ChallengeDataManager.ReportHintUsed(currentChallengeId, currentChallengeLevel, wordIndex, answerController.WordCount);
 						// The hint is taken off here only on challenge levels; on other levels
