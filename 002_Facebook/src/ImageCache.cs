@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using UnityEngine;
 
 /// <summary>
-/// Persists downloaded images as base64 under the persistent data path, keyed by URL file name.
+/// Persists downloaded images as base64 under the persistent data path, keyed by URL.
 /// </summary>
 public class ImageCache : SingletonBehaviour
 {
@@ -29,7 +29,7 @@ public class ImageCache : SingletonBehaviour
     
     public void Load(string url, Action<ImageData> onComplete)
     {
-        // URLs with the same file name but different paths or extensions share one cache entry.
+        // URLs that differ only in their extension share one cache entry.
         var key = GetKey(url);
 
         if (Contains(url))
@@ -84,7 +84,9 @@ public class ImageCache : SingletonBehaviour
 
     private string GetKey(string url)
     {
-        return Path.GetFileNameWithoutExtension(url);
+        // The whole URL without its extension, made a file name, so files of the same name on
+        // other paths get entries of their own.
+        return string.Join("_", Path.ChangeExtension(url, null).Split(Path.GetInvalidFileNameChars()));
     }
 
     [Serializable, JsonObject(MemberSerialization.OptIn)]
