@@ -283,11 +283,11 @@ public class Localization : Singleton<Localization>, ILoadableSystem {
 
     public void StartLoad()
     {
+        // Set first, so the labels that the load refreshes read the table instead of loading again.
+        m_loaded = true;
+
         // Load Settings from storage
         LoadLanguageSetting();
-
-        // we're done
-        m_loaded = true;
     }
 
     /// <summary>
