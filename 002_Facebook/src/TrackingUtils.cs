@@ -23,9 +23,11 @@ public class TrackingUtils {
         }
         
         TrackRevenueAdjust(amount, currencyISO);
-        // Calls into an Android Java class with no platform check, so on other platforms this call
-        // is expected to fail.
-        TrackRevenueAdWords(amount);
+        // AdWords takes USD only, so an amount in another currency is not reported there.
+        if (currencyISO == "USD")
+        {
+            TrackRevenueAdWords(amount);
+        }
     }
 
     private static void TrackRevenueAdjust(double amount, string currencyISO) {
@@ -42,6 +44,14 @@ public class TrackingUtils {
     /// </summary>
     private static void TrackRevenueAdWords(double amountUSD)
     {
+        // iOS reports through the native plugin; other platforms call the Android Java class,
+        // which only Android has.
+        if (AppUtils.Platform == RuntimePlatform.IPhonePlayer)
+        {
+            ReportRevenueAdWords(amountUSD);
+            return;
+        }
+
         // For some reason android version of ReportRevenueAdWords takes in USD instead of the actual currency value 
         // - see https://developers.google.com/app-conversion-tracking/api/reference/android/com/google/android/gms/tagmanager/InstallReferrerReceiver#reportRevenueAdWords(double,%20java.lang.String)
         using (var @class = GetTrackingUtils())
