@@ -106,8 +106,12 @@ namespace WordGenius
 		private IEnumerator ShowAnimation(GameObject obj)
 		{
 			// Waits one second before the alert appears, so a button pressed in that time runs the
-			// hide path first.
+			// hide path first and destroys the alert, which then never appears.
 			yield return new WaitForSeconds(1);
+			if(obj == null)
+			{
+				yield break;
+			}
 			cameraController.NeedUpdates("alert-in");
 
 			// fade in from 0 to 0.95f alpha
