@@ -51,19 +51,18 @@ public class ChallengeCampaignImage : MonoBehaviour
 	
 	private void UpdateImage()
 	{
-		// This reads image before the null check below, so that check cannot prevent a null
-		// dereference here.
-		float origX = this.image.rectTransform.localScale.x;
-		Vector2 newSprite_size = this.image.rectTransform.sizeDelta;
+		// A destroyed image is left alone: the settings listener is never removed.
 		if (this.image != null)
 		{
+			float origX = this.image.rectTransform.localScale.x;
+			Vector2 newSprite_size = this.image.rectTransform.sizeDelta;
 			this.image.sprite = GetSprite();
 			// This is height over width. For example, a 200x100 sprite on a 300-wide rect gives a
 			// height of 150.
 			float width_to_height = (this.image.sprite.rect.height / this.image.sprite.rect.width);
 			this.image.rectTransform.sizeDelta = new Vector2(newSprite_size.x, newSprite_size.x * width_to_height);
 			// This forces a uniform scale from the x scale, dropping any separate y scale.
-			this.image.rectTransform.localScale = new Vector2(origX, origX);
+			this.image.rectTransform.localScale = new Vector3(origX, origX, this.image.rectTransform.localScale.z);
 		}
 	}
 	

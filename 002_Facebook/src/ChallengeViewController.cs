@@ -82,6 +82,17 @@ public class ChallengeViewController : MonoBehaviour
 	}
 
 
+	void OnDestroy()
+	{
+		// The manager may be gone already when the scene closes; Instance would make a new one.
+		var challengeDataManager = FindObjectOfType<ChallengeDataManager>();
+		if (challengeDataManager != null)
+		{
+			challengeDataManager.ChallengeUpdated -= ChallangeDataUpdated;
+		}
+	}
+
+
 	void UpdateLevelView()
 	{
 		tableView.ReloadData();

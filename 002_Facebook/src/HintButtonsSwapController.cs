@@ -33,9 +33,10 @@ public class HintButtonsSwapController : MonoBehaviourBase
     {
         _timedOfferController = GetComponent<TimedOfferController>();
 
-        // Rechecks the buttons whenever commerce details or settings arrive.
+        // Rechecks the buttons whenever commerce details or settings arrive. The queue keeps its
+        // listeners, so a destroyed controller leaves the replies alone.
         QueueExecutor.ListenToRequests(
-                (request, response) => TryUpdateHintButtons(),
+                (request, response) => { if (this != null) TryUpdateHintButtons(); },
                 typeof(TorroVel.RequestCommerceDetails),
                 typeof(TorroVel.RequestSettings));
         if (!ProductModelFactory.IsInitialized())
@@ -55,6 +56,11 @@ public class HintButtonsSwapController : MonoBehaviourBase
     private void OnDisable()
     {
         CancelInvoke();
+    }
+
+    private void OnDestroy()
+    {
+        ProductModelFactory.OnInitialized -= TryUpdateHintButtons;
     }
 
     private void TryUpdateHintButtons()

@@ -46,6 +46,17 @@ public class RewardedVideoButton : MonoBehaviour
 		Singleton<AdManager>.Instance.OnRewardedVideoDismissed += UpdateState;
 	}
 
+	private void OnDestroy()
+	{
+		// The ad manager may be gone already when the scene closes; Instance would make a new one.
+		var adManager = FindObjectOfType<AdManager>();
+		if (adManager != null)
+		{
+			adManager.OnRewardedVideoLoaded -= UpdateState;
+			adManager.OnRewardedVideoDismissed -= UpdateState;
+		}
+	}
+
 	void OnApplicationFocus(bool hasFocus)
 	{
 		if (hasFocus) {

@@ -25,9 +25,10 @@ public class SaleBadgeEnableController : MonoBehaviour
 
     private void Start()
     {
-        // If we got new balance, we might want to update badge
+        // If we got new balance, we might want to update badge. The queue keeps its listeners, so
+        // a destroyed badge view leaves the replies alone.
         QueueExecutor.ListenToRequests(
-            (type, response) => { TryShowBadge(); },
+            (type, response) => { if (this != null) TryShowBadge(); },
             typeof(RequestGetBalance),
             typeof(DepositHintsRequest),
             typeof(UseHintRequest),
@@ -52,6 +53,17 @@ public class SaleBadgeEnableController : MonoBehaviour
     private void OnDisable()
     {
         CancelInvoke();
+    }
+
+    private void OnDestroy()
+    {
+        var viewController = GetComponentInParent<ViewController>();
+        if (viewController != null)
+        {
+            viewController.OnWillShow -= TryShowBadge;
+        }
+
+        ProductModelFactory.OnInitialized -= TryShowBadge;
     }
 
     public void TryShowBadge()

@@ -46,8 +46,21 @@ public class TermsAndDataButton : MonoBehaviour
         // Update text when language is changed in-game.
         Singleton<Localization>.Instance.LocalizationChanged += OnGameLanguageChanged;
         
-        // Static event; this component never unsubscribes in the shown code.
+        // Static event; removed again in OnDestroy, as is the language listener.
         SelnoDex.OnInteraction += OnSelnoDexInteraction;
+    }
+
+    private void OnDestroy()
+    {
+        // Localization may be gone already when the scene closes (it then drops its listeners);
+        // Instance would make a new one.
+        var localization = FindObjectOfType<Localization>();
+        if (localization != null)
+        {
+            localization.LocalizationChanged -= OnGameLanguageChanged;
+        }
+
+        SelnoDex.OnInteraction -= OnSelnoDexInteraction;
     }
 
     private void OnGameLanguageChanged(Language language)

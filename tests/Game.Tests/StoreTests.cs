@@ -198,6 +198,21 @@ public class StoreTests : GameStart, IDisposable
     }
 
     [Fact]
+    public void ADestroyedStoreButtonBadgesNothingOnLaterReplies()
+    {
+        StartWithStore();
+        Object.Destroy(GameObject.Find("StoreButton"));
+        Engine.Step();
+
+        Server.AddOffer("hint_pack_2", DateTime.UtcNow.AddHours(2));
+        Spitfire.Commerce.RequestProducts();
+        Engine.Step();
+        Engine.Step();
+        Assert.Empty(Object.FindObjectsOfType<SaleBadgeController>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void ASpecialOfferForTaggedPlayersRunsOnItsOwnCountdownAndIsOverOnceBought()
     {
         StartGame();

@@ -19,8 +19,9 @@ namespace Syreza
         {
             Spitfire.QueueExecutor.ListenToRequests((request, response) => {
                 // Any state or sync request refreshes the label one second later rather than at
-                // once.
-                Invoke(SetBrainSize, 1f);
+                // once. The queue keeps its listeners, so a destroyed label is left alone.
+                if (this != null)
+                    Invoke(SetBrainSize, 1f);
             }, typeof(StateRequest), typeof(SyncUserStateRequest));
         }
 
