@@ -143,12 +143,13 @@ public class Board {
     public void RemoveChar(Point pos) {
         int columnX = pos.x;
         int rowY = pos.y;
-        // Bricks above the removed one slide down by one. The old top slot keeps a stale
-        // reference, which BrickAt hides through heightArray.
+        // Bricks above the removed one slide down by one, and the old top slot gets a free
+        // brick, as the constructor leaves it.
         for (int i = rowY; i < heightArray[columnX] - 1; i++) {
             board[columnX, i] = board[columnX, i + 1];
             board[columnX, i].pos.y = i;
         }
+        board[columnX, heightArray[columnX] - 1] = new Brick();
         heightArray[columnX]--;
     }
 

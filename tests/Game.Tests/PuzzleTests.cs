@@ -107,6 +107,20 @@ public class PuzzleTests : GameStart
     }
 
     [Fact]
+    public void BricksSwipedOffTheGeneratorsBoardLeaveTheirCellsFree()
+    {
+        // AB stacked in the first column, C in the second; A and C are swiped away.
+        var board = new Board(2, 2);
+        board.AddBrick(new Brick("a", 0, new Point(0, 0)));
+        board.AddBrick(new Brick("b", 0, new Point(0, 1)));
+        board.AddBrick(new Brick("c", 1, new Point(1, 0)));
+        board.Swipe(new System.Collections.Generic.List<Point> { new Point(0, 0), new Point(1, 0) });
+
+        Assert.Equal("??b?", board.GetKernal());
+        Assert.Equal(3, board.GetFreeSize());
+    }
+
+    [Fact]
     public void TheWordFieldTakesOnlyLettersAndKeepsWordsAndPuzzlesWithinTheirLimits()
     {
         StartReturningPlayer();
