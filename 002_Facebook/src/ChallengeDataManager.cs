@@ -306,8 +306,8 @@ public class ChallengeDataManager : MonoBehaviour
 			ChallengeData currentChallange = challengeCache.CurrentChallenge;
 
 			// A level from an earlier day still gives stamps but is not marked in the new day's
-			// challenge.
-			if (challengeId == currentChallange.Day)
+			// challenge, which may not be cached yet.
+			if (currentChallange != null && challengeId == currentChallange.Day)
 			{
 				currentChallange.CompletedBoards[levelIndex] = true;
 
@@ -316,8 +316,8 @@ public class ChallengeDataManager : MonoBehaviour
 			}
 
 			// metrics
-			UserMethods.ReportLevelCompleted(motherLevel, levelIndex, currentChallange.Language, brainLevel);
-			UserMethods.LevelCompleted(motherLevel, levelIndex, Fenlera.UserPropertiesBase<UserProperties>.Instance.playerProgress.hints, currentChallange.Language, hintsUsed, duration);
+			UserMethods.ReportLevelCompleted(motherLevel, levelIndex, localisation.language.value, brainLevel);
+			UserMethods.LevelCompleted(motherLevel, levelIndex, Fenlera.UserPropertiesBase<UserProperties>.Instance.playerProgress.hints, localisation.language.value, hintsUsed, duration);
 
 			if (PlayerPrefs.GetInt("DCLevelPlayed", 0) == 0)
 			{
@@ -419,7 +419,10 @@ public class ChallengeDataManager : MonoBehaviour
 	public void ReportHintUsed(int challengeId, int levelIndex, int wordIndex, int wordCount)
 	{
 		ChallengeData challengeData = challengeCache.CurrentChallenge;
-		UsedHint usedHint = challengeData.UsedHints[levelIndex];
+		// A board from an earlier day counts its hint apart, so the new day's data (which may not
+		// be cached yet) keeps its own counts.
+		bool isCurrentChallenge = challengeData != null && challengeId == challengeData.Day;
+		UsedHint usedHint = isCurrentChallenge ? challengeData.UsedHints[levelIndex] : new UsedHint(localisation.language.value, challengeId, levelIndex, 0);
 
 		// update
 		ParsedUsedHints parsedUsedHints = new ParsedUsedHints(usedHint.usedHints);
@@ -431,17 +434,17 @@ public class ChallengeDataManager : MonoBehaviour
 
 		Debug.Log("Used Hints: " + usedHint.usedHints);
 
-		if (challengeId == challengeData.Day)
+		if (isCurrentChallenge)
 		{
 			// save to cache
 			saveChallengeDataCache(challengeCache);
 		}
 
 		// user state message
-		UserMethods.UseHints(1, challengeId + 1000, levelIndex, challengeData.Language);
+		UserMethods.UseHints(1, challengeId + 1000, levelIndex, localisation.language.value);
 
 		// 1-to-1 telemetry
-		UserMethods.ReportHintsUsed(challengeId + 1000, levelIndex, challengeData.Language, usedHint.usedHints);
+		UserMethods.ReportHintsUsed(challengeId + 1000, levelIndex, localisation.language.value, usedHint.usedHints);
 	}
 
 	public void AnimateStampsToUser(List<GameObject> stamps)

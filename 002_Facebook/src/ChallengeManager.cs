@@ -374,6 +374,12 @@ public class ChallengeManager : Singleton<ChallengeManager>, ILevelManager, ILoa
     public void SetLevelAsComplete(int levelId)
     {
         var challenge = m_challengeDataCache.GetCurrentChallenge();
+        // None is current while the new day's or language's challenge is not cached yet.
+        if (challenge == null)
+        {
+            return;
+        }
+
         challenge.completedBoards[levelId] = true;
         SaveData(saveToServer: true);
     }

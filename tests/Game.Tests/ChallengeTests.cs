@@ -243,6 +243,27 @@ public class ChallengeTests : GameStart
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ABoardFinishedBeforeTheNewLanguagesBoardsArriveChargesItsHintAndGivesItsStamp()
+    {
+        StartWithTodaysBoards();
+        Progress.hints = 1;
+        LevelDataSource.Open(ChallengeManager.Instance);
+        Engine.Step();
+        Tap(Cells()[0]);
+        Assert.True(Engine.RunUntil(() => Tiles().Length > 0, 1f));
+
+        // The cache holds no challenge for the new language until its boards arrive.
+        Localization.Instance.SetLanguage("de");
+        var game = Object.FindObjectOfType<WBGameController>();
+        game.UseHint();
+        Assert.Equal(0, Progress.hints);
+        game.LevelCompleted();
+        Assert.Equal(1, Progress.stamps);
+        Assert.True(Engine.RunUntil(() => CurrentView == "LevelList", 3f));
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---- J17 Stamp card and challenge screen ----
 
     [Fact]
