@@ -2,7 +2,10 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net.Security;
 using System.Reflection;
+using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using Fenlera;
 using GameServer;
 using JalveLix;
@@ -214,6 +217,20 @@ public class ServicesTests : GameStart
         Assert.DoesNotContain(events, json => json.Contains("article"));
         Assert.Contains(events, json => json.Contains(",2,terms_browser_page_from_button,open,"));
         Assert.Equal("DATA MANAGEMENT", Label(GameObject.Find("DataManagementButton").transform, "_buttonText"));
+    }
+
+    [Fact]
+    public void TheHelpCentersWebClientRefusesACertificateWithAnUntrustedRoot()
+    {
+        using (RSA key = RSA.Create(2048))
+        using (X509Certificate2 certificate = new CertificateRequest("CN=help.example.com", key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1)
+            .CreateSelfSigned(DateTimeOffset.Now.AddDays(-1), DateTimeOffset.Now.AddDays(1)))
+        using (var chain = new X509Chain())
+        {
+            Assert.False(chain.Build(certificate));
+            MethodInfo callback = typeof(VelleTro).GetMethod("CertificateValidationCallback", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.False((bool)callback.Invoke(new VelleTro(), new object[] { null, certificate, chain, SslPolicyErrors.RemoteCertificateChainErrors }));
+        }
     }
 
     // ---- J31 Analytics ----

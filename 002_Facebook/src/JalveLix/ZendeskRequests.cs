@@ -31,7 +31,7 @@ namespace JalveLix
                 return false;
             }
         
-            bool isOk = true;
+            bool isOk = false;
             // If there are errors in the certificate chain, look at each error to determine the cause.
             foreach (X509ChainStatus status in chain.ChainStatus) 
             {
@@ -40,7 +40,7 @@ namespace JalveLix
                     chain.ChainPolicy.RevocationFlag = X509RevocationFlag.EntireChain;
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.Online;
                     chain.ChainPolicy.UrlRetrievalTimeout = new TimeSpan (0, 1, 0);
-                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.AllFlags;
+                    chain.ChainPolicy.VerificationFlags = X509VerificationFlags.NoFlag;
                     isOk = chain.Build((X509Certificate2)certificate);
                     if (!isOk)
                     {
