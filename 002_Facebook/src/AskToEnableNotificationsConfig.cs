@@ -30,11 +30,14 @@ public class AskToEnableNotificationsConfig
     }
 
     /// <summary>
-    /// RetryTime must be set here, unlike in ShouldShowPopup.
+    /// Without a retry config there is nothing to schedule, as in ShouldShowPopup.
     /// </summary>
     public void ScheduleNextTimeToRetry()
     {
-        RetryTime.ScheduleNextRetryTime(SettingName);
+        if (RetryTime != null)
+        {
+            RetryTime.ScheduleNextRetryTime(SettingName);
+        }
     }
 
     public static AskToEnableNotificationsConfig GetConfig()

@@ -125,6 +125,24 @@ public class ServicesTests : GameStart
         {
             CultureInfo.CurrentCulture = culture;
         }
+        }
+    }
+
+    [Fact]
+    public void WithoutARetryConfigTheOptInIsOfferedEachTime()
+    {
+        // Sent as JSON text, which takes the place of the shipped setting and its retry time.
+        Server.SetSetting("AskToEnableNotifications", Newtonsoft.Json.JsonConvert.ToString("{ \"Popup\": { \"Enabled\": true } }"));
+        StartGame();
+        NotificationController notifications = MasterCommander.Instance.NotificationController;
+        notifications.AskUserToEnableNotifications();
+        Assert.True(Alerts.IsShowingAlert);
+        ((ChoiceAlertViewNew)Alerts.CurrentAlert).Cancel();
+        Engine.Step();
+
+        notifications.AskUserToEnableNotifications();
+        Assert.True(Alerts.IsShowingAlert);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
