@@ -103,6 +103,8 @@ public class AnswerController : MonoBehaviour
 
     private int wordsCompleted;
     private bool[] wordCompleted;
+    // Words guessed in this play; a word shown as discovered is completed before it is guessed.
+    private bool[] wordGuessed;
 
     private int[] wordHints;
     private int longestWordLength;
@@ -134,6 +136,7 @@ public class AnswerController : MonoBehaviour
 
         wordsCompleted = 0;
         wordCompleted = new bool[levelWords.Length];
+        wordGuessed = new bool[levelWords.Length];
         wordHints = new int[levelWords.Length];
 
         var realDrawArea = RectTransformExtensions.GetRealSizeForRectTransform((RectTransform) transform);
@@ -170,7 +173,7 @@ public class AnswerController : MonoBehaviour
             tileSize = drawWidth / maxMembersPerRow[rows - 1];
             // Tile size is capped by the height each row gets, so words that need many rows shrink
             // to fit vertically instead of overflowing the draw area.
-            tilePlusPad = Mathf.Min(tileSize, (drawHeight - (rows - 1 + rowPadding)) / rows);
+            tilePlusPad = Mathf.Min(tileSize, (drawHeight - (rows - 1) * rowPadding) / rows);
 
             wordsPerRow = new List<string>[rows];
             for (var i = 0; i < rows; i++)
@@ -409,7 +412,7 @@ public class AnswerController : MonoBehaviour
 
     #region - Private Area -
 
-    /// <returns>true if guessedWord is in this level and hasn't been guessed already, or if discovered words are shown</returns>
+    /// <returns>true if guessedWord is in this level and hasn't been guessed already in this play, even if it is shown as discovered</returns>
     public bool HasWord(string guessedWord)
     {
         var discovered = showDiscoveredWords;
@@ -418,10 +421,11 @@ public class AnswerController : MonoBehaviour
         {
             if (word.Equals(guessedWord, System.StringComparison.OrdinalIgnoreCase))
             {
-                // With showDiscoveredWords on, a repeated guess still counts again, so
-                // wordsCompleted can pass the word count and HasCompletedLevel then stays false.
-                if (discovered)
+                // With showDiscoveredWords on, a word already shown as discovered still counts
+                // once when it is guessed in this play.
+                if (discovered && !wordGuessed[index])
                 {
+                    wordGuessed[index] = true;
                     wordCompleted[index] = true;
                     wordsCompleted++;
                     return true;

@@ -254,6 +254,33 @@ public class PuzzleTests : GameStart
     }
 
     [Fact]
+    public void AWordFoundAgainInAFetchedPuzzleIsNotCountedTwice()
+    {
+        StartReturningPlayer();
+        string code = null;
+        WordBrainMethods.CreatePuzzle("", "GOOG", new System.Collections.Generic.List<string> { "GO", "OG" }, "2x2", "en", "", id => code = id);
+        Assert.True(Engine.RunUntil(() => code != null, 0.5f));
+        FetchPuzzleController.Open();
+        Engine.Step();
+        var fetch = Object.FindObjectOfType<FetchPuzzleController>();
+        fetch.puzzleCodeInputField.text = code;
+        fetch.FetchPuzzle();
+        Assert.True(Engine.RunUntil(() => CurrentView == "Board" && Object.FindObjectsOfType<TileController>().Length == 4, 1f));
+
+        Swipe(Tile(0, 0), Tile(1, 0));
+        Engine.Run(1f);
+        // The second row read backwards spells the word just found.
+        Swipe(Tile(1, 1), Tile(0, 1));
+        Engine.Run(1f);
+        Assert.Equal("Board", CurrentView);
+        Assert.Equal(2, Object.FindObjectsOfType<TileController>().Count(t => !t.found));
+
+        Swipe(Tile(0, 1), Tile(1, 1));
+        Assert.True(Engine.RunUntil(() => CurrentView == "FetchPuzzle", 3f));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AnUnknownCodeShakesAndTintsTheFieldAndSaysSo()
     {
         StartReturningPlayer();
