@@ -607,7 +607,7 @@ public class BoardController : MonoBehaviour {
 
     /// <summary>
     /// The particles follow the tile. After Stop, the wait of one start lifetime lets the live
-    /// particles fade before the object is destroyed.
+    /// particles fade before the object goes back to its pool.
     /// </summary>
     IEnumerator AnimateParticles(float delay, TileController tile, float duration) {
         yield return new WaitForSeconds(delay);
@@ -624,7 +624,7 @@ public class BoardController : MonoBehaviour {
         yield return new WaitForSeconds(duration);
         particles.Stop();
         yield return new WaitForSeconds(module.startLifetimeMultiplier);
-        Destroy(particleSystemInstance);
+        PoolManager.Pools["WordParticles"].Despawn(handle);
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Linq;
 using Fenlera;
 using GameServer;
+using PathologicalGames;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -161,6 +162,20 @@ public class PlayTests : GameStart
             Swipe(Enumerable.Range(0, width).Select(column => Tile(column, row)).ToArray());
             Engine.Run(1.5f);
         }
+    }
+
+    [Fact]
+    public void AFoundWordsParticlesGoBackToTheirPoolWhenTheyHaveFaded()
+    {
+        StartOnFirstLevel();
+        Swipe(Tile(0, 0), Tile(1, 0));
+        Engine.Run(7f);
+
+        SpawnPool pool = PoolManager.Pools["WordParticles"];
+        ParticleSystem[] particles = pool.GetComponentsInChildren<ParticleSystem>(true);
+        Assert.Equal(2, particles.Length);
+        Assert.All(particles, effect => Assert.False(effect.gameObject.activeSelf || pool.IsSpawned(effect.transform)));
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
