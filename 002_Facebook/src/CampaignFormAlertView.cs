@@ -15,10 +15,10 @@ public class CampaignFormAlertView : ChoiceAlertViewNew
     /// Keys start with the campaign identifier, so each campaign keeps its own saved entries and
     /// submit day.
     /// </summary>
-    private static readonly string USER_NAME_KEY = CampaignManager.CampaignIdentifier + "userName";
-    private static readonly string USER_EMAIL_KEY = CampaignManager.CampaignIdentifier + "userEmail";
-    private static readonly string USER_MESSAGE_KEY = CampaignManager.CampaignIdentifier + "userMessage";
-    private static readonly string LAST_SUBMITTED_FORM_KEY = CampaignManager.CampaignIdentifier + "lastSubmittedForm";
+    private static string USER_NAME_KEY { get { return CampaignManager.CampaignIdentifier + "userName"; } }
+    private static string USER_EMAIL_KEY { get { return CampaignManager.CampaignIdentifier + "userEmail"; } }
+    private static string USER_MESSAGE_KEY { get { return CampaignManager.CampaignIdentifier + "userMessage"; } }
+    private static string LAST_SUBMITTED_FORM_KEY { get { return CampaignManager.CampaignIdentifier + "lastSubmittedForm"; } }
 
     [SerializeField]
     private Text titleText;

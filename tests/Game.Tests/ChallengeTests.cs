@@ -453,6 +453,33 @@ public class ChallengeTests : GameStart
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ANewCampaignAsksForContactAgainOnAnEmptyForm()
+    {
+        StartWithTodaysBoards();
+        for (int level = 0; level < 3; level++) ChallengeManager.Instance.SetLevelAsComplete(level);
+        ShowMainMenuAgain();
+        Tap(CampaignButton);
+        var keyboard = Singleton<NativeKeyboardManager>.Instance;
+        foreach (string entry in new[] { "Ann", "ann@example.com" })
+        {
+            keyboard.TextUpdated(entry);
+            Alert<CampaignFormAlertView>().NextState();
+        }
+        keyboard.TextUpdated("Hello");
+        Alert<CampaignFormAlertView>().Send();
+        Alert<CampaignComeBackAlertView>().Confirm();
+        Engine.Run(0.5f);
+
+        Server.SetSetting("Challenge", "{ \"CampaignName\": \"summer\" }");
+        Spitfire.Common.ReadClientSettings();
+        Engine.Run(0.5f);
+        Tap(CampaignButton);
+        Assert.NotNull(Alert<CampaignFormAlertView>());
+        Assert.Equal("", GameObject.Find("m_nameNativeInputField").GetComponent<NativeInputField>().text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     // ---- J19 Hint Millionaire ----
 
     private static HintMillionaireButton MillionaireButton
