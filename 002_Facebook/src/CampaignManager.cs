@@ -164,16 +164,17 @@ public class CampaignManager : Singleton<CampaignManager>
         // With server date validation bypassed the device's day of year is used, otherwise the
         // server-provided day.
         var currentDay = Syreza.Environment.GetBypassServerDateValidation() ? DateTime.Today.DayOfYear : ChallengeManager.Instance.GetDayOfYear();
-        // Compares only day of year, so a start date in the following calendar year is not seen as
-        // in the future; a null day means no countdown.
-        return currentDay != null && ( currentDay != null && currentDay < startDate.DayOfYear);
+        // That day is today's, so today is compared with the start date; a null day means no
+        // countdown.
+        return currentDay != null && ( currentDay != null && DateTime.Today < startDate.Date);
     }
 
     private bool IsTimeToCollect() {
         DateTime collectDate = ChallengeManager.Instance.GetCollectionDate();
         var currentDay = ChallengeManager.Instance.GetDayOfYear();
-        // A null day from the server means collection is not yet allowed.
-        return currentDay != null && (currentDay >= collectDate.DayOfYear);
+        // A null day from the server means collection is not yet allowed; otherwise that day is
+        // today's, so today is compared with the collection date.
+        return currentDay != null && (DateTime.Today >= collectDate.Date);
     }
 
     public bool IsTimeToCollect(DateTime dateToCheck) {

@@ -406,6 +406,15 @@ public class ChallengeTests : GameStart
     }
 
     [Fact]
+    public void ACollectionDateInTheNewYearLeavesTheDaysTimerRunning()
+    {
+        Server.SetSetting("Challenge", "{ \"CollectionDate\": \"" + (DateTime.Today.Year + 1) + "-01-01T00:00:00\" }");
+        StartWithTodaysBoards();
+        Assert.True(Engine.RunUntil(() => CampaignButton != null && Text(CampaignButton, "m_descriptionText").EndsWith(" HOURS LEFT"), 1f));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AFinishedDayAsksForContactThenToComeBackAndAFutureStartCountsDown()
     {
         StartWithTodaysBoards();
