@@ -132,7 +132,7 @@ public class ChallengeLevelCell : Tacticsoft.TableViewCell
 		for (int i = stamps.Count - 1; i > numStampsReward - 1; i--)
 		{
 			GameObject stamp = stamps[i];
-			DestroyImmediate(stamp);
+			PathologicalGames.PoolManager.Pools["Stamps"].Despawn(stamp.transform);
 			stamps.RemoveAt(i);
 		}
 	}

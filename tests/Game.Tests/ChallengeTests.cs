@@ -298,6 +298,29 @@ public class ChallengeTests : GameStart
     }
 
     [Fact]
+    public void AStampARowNoLongerShowsIsKeptForReuse()
+    {
+        StartWithTodaysBoards();
+        Tap(GameObject.Find("ChallengeButton").transform);
+        Object.FindObjectOfType<DailyChallengeTutorialController>().GetComponentInParent<AlertView>().Dismiss();
+        Transform stamp = ChallengeCells()[0].tickImage.transform.GetChild(0);
+        NavigationManager.Instance.Pop();
+
+        LevelDataSource.Open(ChallengeManager.Instance);
+        Engine.Step();
+        Tap(Cells()[0]);
+        Assert.True(Engine.RunUntil(() => Tiles().Length > 0, 1f));
+        Solve(Words(0));
+        Assert.True(Engine.RunUntil(() => CurrentView == "LevelList", 3f));
+        NavigationManager.Instance.Pop();
+        Engine.Step();
+        Tap(GameObject.Find("ChallengeButton").transform);
+        Assert.Equal(0, ChallengeCells()[0].tickImage.transform.childCount);
+        Assert.True(stamp != null);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AFullStampCardIsTurnedIntoHints()
     {
         StartWithTodaysBoards();
