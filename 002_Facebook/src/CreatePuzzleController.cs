@@ -277,6 +277,8 @@ public class CreatePuzzleController : MonoBehaviour
 
 	public void Advance()
 	{
+		// The text may have been cut back since it was last checked.
+		CheckIsValid();
 		// Creation needs at least 4 characters, no upload in progress, and no short or repeated
 		// word.
 		if (isValid && wordInputField.text.Length >= 4 && !isGenerating && !hasShortWord && !hasRepeatedWord)
@@ -443,6 +445,7 @@ public class CreatePuzzleController : MonoBehaviour
 		tex.Apply();
 		
 		byte[] screenshot = tex.EncodeToPNG();
+		Destroy(tex);
 		
 		string path = Application.persistentDataPath + "/" + PuzzleScreenshotFilename;
 		
@@ -542,10 +545,9 @@ public class CreatePuzzleController : MonoBehaviour
 
 				// Words are compared case-insensitively, and each pair is checked once because j
 				// starts at i.
+				hasRepeatedWord = false;
 				if (wordCount > 1 && !WordIsEmpty(wordArray[0]))
 				{
-					hasRepeatedWord = false;
-
 					for (int i = 0; i < wordCount; i++)
 					{
 						string outerWord = wordArray[i].ToUpper();

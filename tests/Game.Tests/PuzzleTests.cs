@@ -152,6 +152,21 @@ public class PuzzleTests : GameStart
     }
 
     [Fact]
+    public void AWordNoLongerRepeatedAfterAnEditIsCreated()
+    {
+        StartReturningPlayer();
+        OpenCreate();
+        Type("cats cats");
+        Assert.Equal(Upper("duplicate_word"), Status);
+
+        Create.wordInputField.text = "CATS";
+        Engine.Step();
+        Create.Advance();
+        Assert.True(Engine.RunUntil(() => CurrentView == "PuzzleCreated", 1f));
+        Assert.Contains("[\"CATS\"]", Server.Received.Single(request => request.Path == "game/syreza/createPuzzle").Json);
+    }
+
+    [Fact]
     public void AFailedUploadKeepsTheWordsAndSaysSo()
     {
         StartReturningPlayer();
