@@ -125,7 +125,6 @@ public class ServicesTests : GameStart
         {
             CultureInfo.CurrentCulture = culture;
         }
-        }
     }
 
     [Fact]
