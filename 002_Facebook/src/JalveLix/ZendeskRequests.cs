@@ -31,7 +31,7 @@ namespace JalveLix
                 return false;
             }
         
-            bool isOk = false;
+            bool isOk = true;
             // If there are errors in the certificate chain, look at each error to determine the cause.
             foreach (X509ChainStatus status in chain.ChainStatus) 
             {
