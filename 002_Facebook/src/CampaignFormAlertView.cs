@@ -116,9 +116,9 @@ public class CampaignFormAlertView : ChoiceAlertViewNew
 
     private void SaveUserData()
     {
-        // Keeps only the day of the year, so a submit on 5 March matches 5 March of any later
-        // year.
-        PlayerPrefs.SetInt(LAST_SUBMITTED_FORM_KEY, DateTime.Now.DayOfYear);
+        // Keeps the year and the day of the year as one number, e.g. 2024065 for 5 March 2024, so
+        // the same day of a later year does not match.
+        PlayerPrefs.SetInt(LAST_SUBMITTED_FORM_KEY, DateTime.Now.Year * 1000 + DateTime.Now.DayOfYear);
         PlayerPrefs.SetString(USER_NAME_KEY, m_nameNativeInputField.text);
         PlayerPrefs.SetString(USER_EMAIL_KEY, m_emailNativeInputField.text);
         PlayerPrefs.SetString(USER_MESSAGE_KEY, m_messageNativeInputField.text);
@@ -133,8 +133,8 @@ public class CampaignFormAlertView : ChoiceAlertViewNew
 
     public static bool HasSubmittedFormToday()
     {
-        // -1 is never a day of the year, so with no saved submit this is false.
-        return PlayerPrefs.GetInt(LAST_SUBMITTED_FORM_KEY, -1) == DateTime.Now.DayOfYear;
+        // -1 is never a saved date, so with no saved submit this is false.
+        return PlayerPrefs.GetInt(LAST_SUBMITTED_FORM_KEY, -1) == DateTime.Now.Year * 1000 + DateTime.Now.DayOfYear;
     }
 
     /// <summary>
