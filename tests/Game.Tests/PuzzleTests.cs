@@ -28,6 +28,17 @@ public class PuzzleTests : GameStart
         UserProperties.Instance.playerProgress.currentLevelInPack = 1;
     }
 
+    /// <summary>
+    /// A 2x2 puzzle that another player made, by its code.
+    /// </summary>
+    private static string MadePuzzle(string letters, params string[] words)
+    {
+        string code = null;
+        WordBrainMethods.CreatePuzzle("", letters, new System.Collections.Generic.List<string>(words), "2x2", "en", "", id => code = id);
+        Assert.True(Engine.RunUntil(() => code != null, 0.5f));
+        return code;
+    }
+
     private void Type(string text)
     {
         Create.wordInputField.Append(text);
@@ -244,9 +255,7 @@ public class PuzzleTests : GameStart
     public void AFetchedPuzzleIsPlayedWithoutRewardsAndClosesWhenSolved()
     {
         StartReturningPlayer();
-        string code = null;
-        WordBrainMethods.CreatePuzzle("", "GOUP", new System.Collections.Generic.List<string> { "GO", "UP" }, "2x2", "en", "", id => code = id);
-        Assert.True(Engine.RunUntil(() => code != null, 0.5f));
+        string code = MadePuzzle("GOUP", "GO", "UP");
         int brainSize = UserProperties.Instance.playerProgress.brainSize;
 
         FetchPuzzleController.Open();
@@ -272,9 +281,7 @@ public class PuzzleTests : GameStart
     public void AWordFoundAgainInAFetchedPuzzleIsNotCountedTwice()
     {
         StartReturningPlayer();
-        string code = null;
-        WordBrainMethods.CreatePuzzle("", "GOOG", new System.Collections.Generic.List<string> { "GO", "OG" }, "2x2", "en", "", id => code = id);
-        Assert.True(Engine.RunUntil(() => code != null, 0.5f));
+        string code = MadePuzzle("GOOG", "GO", "OG");
         FetchPuzzleController.Open();
         Engine.Step();
         var fetch = Object.FindObjectOfType<FetchPuzzleController>();
