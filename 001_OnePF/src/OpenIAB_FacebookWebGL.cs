@@ -1,6 +1,3 @@
-using OnePF;
-
-
 namespace OnePF
 {
     public class OpenIAB_FacebookWebGL {
