@@ -94,24 +94,24 @@ public class CampaignComeBackAlertView : ChoiceAlertViewNew
   {
     // Needs a local part, "@", one or more dot-ended labels, then a final label of 2 to 4 letters,
     // digits or colons.
-    bool flag = !this.m_emailInput.text.IsNullOrEmpty() && Regex.IsMatch(this.m_emailInput.text, "^([a-zA-Z0-9_'+*$%\\^&!\\.\\-])+\\@(([a-zA-Z0-9\\-])+\\.)+([a-zA-Z0-9:]{2,4})+$");
-    SnackbarData message = new SnackbarData();
-    if (flag)
+    bool isValidEmail = !this.m_emailInput.text.IsNullOrEmpty() && Regex.IsMatch(this.m_emailInput.text, "^([a-zA-Z0-9_'+*$%\\^&!\\.\\-])+\\@(([a-zA-Z0-9\\-])+\\.)+([a-zA-Z0-9:]{2,4})+$");
+    SnackbarData snackbar = new SnackbarData();
+    if (isValidEmail)
     {
       // Only a valid address closes the row; after an error it stays open so the entry can be
       // corrected.
       this.m_emailInput.transform.parent.gameObject.SetActive(false);
-      message.message = Singleton<Localization>.Instance.GetUpperCaseString("news_over_email");
-      message.type = SnackbarType.Info;
+      snackbar.message = Singleton<Localization>.Instance.GetUpperCaseString("news_over_email");
+      snackbar.type = SnackbarType.Info;
       VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, CampaignManager.ComeBackAlertEvent, "NewsletterSend", this.m_emailInput.text);
     }
     else
     {
-      message.message = Singleton<Localization>.Instance.GetString("invalid_email");
-      message.type = SnackbarType.Error;
+      snackbar.message = Singleton<Localization>.Instance.GetString("invalid_email");
+      snackbar.type = SnackbarType.Error;
       VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, CampaignManager.ComeBackAlertEvent, "NewsletterSend", "Invalid email");
     }
-    Singleton<SnackbarManager>.Instance.Show(message);
+    Singleton<SnackbarManager>.Instance.Show(snackbar);
   }
 
   public override void Init(AlertViewData data)
@@ -157,7 +157,7 @@ public class CampaignComeBackAlertView : ChoiceAlertViewNew
     string localizedString = campaign.GetLocalizedString("campaign_twitter_share", false);
     // Read before the share starts, so the snackbar shows the amount as it was at click time.
     int shareReward = campaign.GetShareReward();
-    Singleton<SocialManager>.Instance.TwitterShare(localizedString, (System.Action<bool>) (success =>
+    Singleton<SocialManager>.Instance.TwitterShare(localizedString, success =>
     {
       if (success)
       {
@@ -169,6 +169,6 @@ public class CampaignComeBackAlertView : ChoiceAlertViewNew
         campaign.SetSharedToday();
         this.m_shareText.transform.parent.gameObject.SetActive(false);
       }
-    }), null, null);
+    }, null, null);
   }
 }
