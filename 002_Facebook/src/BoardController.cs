@@ -227,9 +227,9 @@ public class BoardController : MonoBehaviour {
                 this.boardGrid[column, row] = letterToSpawn.ToCharArray()[0];
 
                 if (letterToSpawn != "_" && letterToSpawn != "?") {
-                    GameObject g = Singleton<PoolHelper>.Instance.SpawnTile();
+                    GameObject tileObject = Singleton<PoolHelper>.Instance.SpawnTile();
 
-                    TileController tile = g.GetComponent<TileController>();
+                    TileController tile = tileObject.GetComponent<TileController>();
                     tile.SetSelected(false);
                     tile.found = false;
 
@@ -243,7 +243,7 @@ public class BoardController : MonoBehaviour {
 
                     tile.ApplyTheme(level.IsChallenge() ? Singleton<CampaignManager>.Instance.CampaignTheme() : Singleton<CampaignManager>.Instance.DefaultTheme());
 
-                    RectTransform rect = (RectTransform)g.transform;
+                    RectTransform rect = (RectTransform)tileObject.transform;
 
                     rect.SetParent(tileParent, false);
                     // The cell centre is shifted by the trimmed offsets x1 and y1, so the first
@@ -258,8 +258,8 @@ public class BoardController : MonoBehaviour {
                     if (shouldChangeToUpper) {
                         letterToSpawn = letterToSpawn.ToUpper();
                     }
-                    Text te = g.GetComponentInChildren<Text>();
-                    te.text = letterToSpawn;
+                    Text letterText = tileObject.GetComponentInChildren<Text>();
+                    letterText.text = letterToSpawn;
 
                     tile.letter = letterToSpawn;
 
@@ -325,11 +325,11 @@ public class BoardController : MonoBehaviour {
             if (correct) {
                 // Read before the tiles animate away, to choose between the final-word clip and
                 // the normal success clip.
-                bool lastLevel = gameController.HasCompletedLevel();
+                bool lastWord = gameController.HasCompletedLevel();
 
                 CheckForCollectables();
 
-                PlayAudio(lastLevel ? successLastClip : successClip);
+                PlayAudio(lastWord ? successLastClip : successClip);
                 AnimateSelectedTilesToAnswer();
             }
 
