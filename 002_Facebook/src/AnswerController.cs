@@ -190,7 +190,7 @@ public class AnswerController : MonoBehaviour
                 maxWordLenth = Mathf.Max(maxWordLenth, levelWords[i].Length);
             }
 
-            var currentWord = 0;
+            var currentRow = 0;
             var counter = 0;
             var countInRow = maxMembersPerRow[rows - 1];
             // Words fill rows greedily in level order; the +1 counts the space after each word,
@@ -198,12 +198,12 @@ public class AnswerController : MonoBehaviour
             // length.
             for (var i = 0; i < levelWords.Length; i++)
             {
-                if (counter + wordLengths[i] > countInRow && currentWord < rows - 1)
+                if (counter + wordLengths[i] > countInRow && currentRow < rows - 1)
                 {
-                    currentWord++;
+                    currentRow++;
                     counter = 0;
                 }
-                wordsPerRow[currentWord].Add(levelWords[i]);
+                wordsPerRow[currentRow].Add(levelWords[i]);
                 counter += wordLengths[i] + 1;
             }
 
@@ -304,8 +304,8 @@ public class AnswerController : MonoBehaviour
         
         for (var i = 0; i < hintCount; i++)
         {
-            var letter = wordDataList[wordIndex].GetLetterTranformAtIndex(i);
-            if (letter == null)
+            var letterTile = wordDataList[wordIndex].GetLetterTranformAtIndex(i);
+            if (letterTile == null)
             {
                 Debug.LogException(new MissingComponentException(
                     $"Failed to load tile for hint. Word: {wordDataList[wordIndex]}, WordIndex: {wordIndex}, HintCount: {hintCount}"));
@@ -313,7 +313,7 @@ public class AnswerController : MonoBehaviour
             }
 
             var letterDelay = timingDelay + (float)i / hintCount * 0.5f;
-            ShowAnswerHintTile(letter, letterDelay);
+            ShowAnswerHintTile(letterTile, letterDelay);
         }
     }
 
@@ -333,14 +333,14 @@ public class AnswerController : MonoBehaviour
         var wordLength = words[wordIndex].Length;
         for (var i = 0; i < wordLength; i++)
         {
-            var letter = wordDataList[wordIndex].GetLetterTranformAtIndex(i);
-            if (letter == null)
+            var letterTile = wordDataList[wordIndex].GetLetterTranformAtIndex(i);
+            if (letterTile == null)
             {
                 return;
             }
 
             var letterDelay = timingDelay + (float)i / wordLength * 0.5f;
-            ShowAnswerHintTile(letter, letterDelay);
+            ShowAnswerHintTile(letterTile, letterDelay);
         }
     }
 
@@ -366,7 +366,7 @@ public class AnswerController : MonoBehaviour
         // letters, ties going to the earliest word, and reveals its next letter.
         while (hintTile == null)
         {
-            var hasSmallestHints = int.MaxValue;
+            var smallestHints = int.MaxValue;
             wordIndex = -1;
             for (var i = 0; i < words.Count; i++)
             {
@@ -377,17 +377,17 @@ public class AnswerController : MonoBehaviour
                 
                 if (wordHints[i] < words[i].Length)
                 {
-                    if (wordHints[i] < hasSmallestHints)
+                    if (wordHints[i] < smallestHints)
                     {
                         wordIndex = i;
-                        hasSmallestHints = wordHints[i];
+                        smallestHints = wordHints[i];
                     }
                 }
             }
 
             if (wordIndex >= 0)
             {
-                hintTile = wordDataList[wordIndex].GetLetterTranformAtIndex(hasSmallestHints);
+                hintTile = wordDataList[wordIndex].GetLetterTranformAtIndex(smallestHints);
                 wordHints[wordIndex]++;
                 hintsUsed++;
             }
