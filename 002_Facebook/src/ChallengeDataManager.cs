@@ -187,13 +187,13 @@ public class ChallengeDataManager : MonoBehaviour
 		bool isServerEnabled = Common.GetClientProperty("DCIsEnabled", false);
 		// With no server value the minimum pack is Int32.MaxValue, so the pack check cannot pass.
 		int dailyBoardMinPack = Common.GetClientProperty("DCMinPack", Int32.MaxValue);
-		int minPackForDailyBoards = Fenlera.UserPropertiesBase<UserProperties>.Instance.playerProgress.GetCurrentPack();
+		int currentPack = Fenlera.UserPropertiesBase<UserProperties>.Instance.playerProgress.GetCurrentPack();
 
 		// Once the minimum pack is passed it is stored and stays passed, even if the server later
 		// raises DCMinPack.
 		bool isMinPackPassed = Convert.ToBoolean(PlayerPrefs.GetString("DailyBoardMinPackPassed", bool.FalseString));
 
-		if (!isMinPackPassed && (minPackForDailyBoards >= dailyBoardMinPack)) 
+		if (!isMinPackPassed && (currentPack >= dailyBoardMinPack)) 
 		{
 			isMinPackPassed = true;
 			PlayerPrefs.SetString ("DailyBoardMinPackPassed", bool.TrueString);
@@ -512,11 +512,11 @@ public class ChallengeDataManager : MonoBehaviour
 
 	public bool IsXmasChallengeActive()
 	{
-		string campaignPrefix = "xmas";
+		string xmasCampaign = "xmas";
 		// Compares the whole theme name, unlike the "xmas_" prefix in ChallengeCampaign.
 		string activeCampaign = Common.GetClientProperty("ActiveTheme", string.Empty);
 		
-		return IsChallengeEnabledForUser() && activeCampaign == campaignPrefix;
+		return IsChallengeEnabledForUser() && activeCampaign == xmasCampaign;
 	}
 
 	#endregion
