@@ -160,8 +160,8 @@ public class Board {
         StringBuilder sb = new StringBuilder();
         for (int rowY = height - 1; rowY >= 0; rowY--) {
             for (int columnX = 0; columnX < width; columnX++) {
-                Brick c = board[columnX, rowY];
-                sb.Append(c == null ? "_" : c.label);
+                Brick brick = board[columnX, rowY];
+                sb.Append(brick == null ? "_" : brick.label);
             }
         }
         return sb.ToString();
@@ -210,15 +210,15 @@ public class Board {
     }
 
     public List<Point> GetPositionsWith(string c) {
-        List<Point> list = new List<Point>();
+        List<Point> positions = new List<Point>();
         for (int rowY = height - 1; rowY >= 0; rowY--) {
             for (int columnX = 0; columnX < width; columnX++) {
                 if (BrickAt(columnX, rowY).label.Equals(c)) {
-                    list.Add(new Point(columnX, rowY));
+                    positions.Add(new Point(columnX, rowY));
                 }
             }
         }
-        return list;
+        return positions;
     }
 
     /**
