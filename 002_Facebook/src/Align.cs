@@ -42,35 +42,35 @@ public class Align : MonoBehaviour {
     {
         // Registers with the neighbour so it re-aligns this object when its text width changes.
         SetAlignmentRelation(rightOf);
-        var rect1 = rightOf.transform as RectTransform;
-        float positionX = rect1.position.x;
-        float width1 = rect1.sizeDelta.x;
+        var neighbourRect = rightOf.transform as RectTransform;
+        float positionX = neighbourRect.position.x;
+        float neighbourWidth = neighbourRect.sizeDelta.x;
 
         if(compensateCenterPivot)
         {
-            var rect2 = transform as RectTransform;
+            var ownRect = transform as RectTransform;
             // Half of this object's own width moves a centre pivot to its left edge.
-            positionX += rect2.sizeDelta.x / 2;
+            positionX += ownRect.sizeDelta.x / 2;
         }
 
         positionX += paddingLeft;
 
         // Width of the neighbour is added after padding, so the gap is paddingLeft past its right
         // edge; z is forced to 1.
-        transform.position = new Vector3(positionX + width1, transform.position.y, 1);
+        transform.position = new Vector3(positionX + neighbourWidth, transform.position.y, 1);
     }
 
     void PlaceToLeft()
     {
         SetAlignmentRelation(leftOf);
-        var rect1 = leftOf.transform as RectTransform;
-        float positionX = rect1.position.x;
+        var neighbourRect = leftOf.transform as RectTransform;
+        float positionX = neighbourRect.position.x;
 
         if(compensateCenterPivot)
         {
-            var rect2 = transform as RectTransform;
+            var ownRect = transform as RectTransform;
             // Half of this object's own width moves a centre pivot to its right edge.
-            positionX -= rect2.sizeDelta.x / 2;
+            positionX -= ownRect.sizeDelta.x / 2;
         }
 
         positionX -= paddingRight;
