@@ -55,17 +55,17 @@ public class CampaignAssetLoader
     private static T GetObjectOfType<T>(string contentID) where T : class
     {
         string path = FilePathFor(CampaignManager.CampaignIdentifier, contentID);
-        T obj = Resources.Load(path, typeof(T)) as T;
-        if (obj == null)
+        T asset = Resources.Load(path, typeof(T)) as T;
+        if (asset == null)
         {
             path = FilePathFor("Default", contentID);
-            obj = Resources.Load(path, typeof(T)) as T;
+            asset = Resources.Load(path, typeof(T)) as T;
         }
         // Warns only when both the campaign path and the Default path give nothing; null is then
         // returned.
-        if (obj == null)
+        if (asset == null)
             Debug.LogWarning(string.Format("Failed to load asset for\ncontentID:{0}\nCampaignName:{1}",
                 contentID, CampaignManager.CampaignIdentifier));
-        return obj;
+        return asset;
     }
 }
