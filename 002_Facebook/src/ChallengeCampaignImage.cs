@@ -55,12 +55,12 @@ public class ChallengeCampaignImage : MonoBehaviour
 		if (this.image != null)
 		{
 			float origX = this.image.rectTransform.localScale.x;
-			Vector2 newSprite_size = this.image.rectTransform.sizeDelta;
+			Vector2 rectSize = this.image.rectTransform.sizeDelta;
 			this.image.sprite = GetSprite();
 			// This is height over width. For example, a 200x100 sprite on a 300-wide rect gives a
 			// height of 150.
-			float width_to_height = (this.image.sprite.rect.height / this.image.sprite.rect.width);
-			this.image.rectTransform.sizeDelta = new Vector2(newSprite_size.x, newSprite_size.x * width_to_height);
+			float heightToWidth = (this.image.sprite.rect.height / this.image.sprite.rect.width);
+			this.image.rectTransform.sizeDelta = new Vector2(rectSize.x, rectSize.x * heightToWidth);
 			// This forces a uniform scale from the x scale, dropping any separate y scale.
 			this.image.rectTransform.localScale = new Vector3(origX, origX, this.image.rectTransform.localScale.z);
 		}
