@@ -34,10 +34,10 @@ public class ChallengeBadge: MonoBehaviour {
 		string dailyChallengeTutorialHintBadge = "main_view_challenge_button_free_hints";
 		string key = MasterCommander.Instance.ChallengeDataManager.HasEverPlayedDCLevel () ? badgKey : dailyChallengeTutorialHintBadge;
 		
-		string localization = MasterCommander.Instance.Localization.GetString (key);
+		string localizedText = MasterCommander.Instance.Localization.GetString (key);
 		// If the string is missing, the raw key is shown instead.
-		if (localization != null) {
-			SetText(localization);
+		if (localizedText != null) {
+			SetText(localizedText);
 		} else {
 			SetText(key);
 		}
