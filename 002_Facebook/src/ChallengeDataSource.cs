@@ -55,7 +55,7 @@ public class ChallengeDataSource : MonoBehaviour, ITableViewDataSource {
 		// The last row is always the footer, created once and reused.
 		if (row == GetNumberOfRowsForTableView (tableView) - 1) {
 			if (footerCell == null) {
-				footerCell = (Instantiate(footerCellPrefab) as GameObject).GetComponent<Tacticsoft.TableViewCell> ();
+				footerCell = Instantiate(footerCellPrefab).GetComponent<Tacticsoft.TableViewCell> ();
 			}
 			footerCell.gameObject.SetActive(true);
 			return footerCell;
