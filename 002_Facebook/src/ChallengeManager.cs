@@ -355,20 +355,20 @@ public class ChallengeManager : Singleton<ChallengeManager>, ILevelManager, ILoa
     /// </summary>
     public TimeSpan GetTimeUntilNextChallenge()
     {
-        var now = DateTime.Today;
-        var nextChallenge = now.AddDays(1);
+        var today = DateTime.Today;
+        var nextChallenge = today.AddDays(1);
         return nextChallenge - DateTime.Now;
     }
 
     public TimeSpan GetTimeUntilStartChallenge()
     {
-        var now = DateTime.Today;
+        var today = DateTime.Today;
         var startDate = GetStartDate();
-        var comparison = DateTime.Compare(startDate, now);
+        var comparison = DateTime.Compare(startDate, today);
         // A start date today or earlier gives zero.
         if (comparison <= 0)
             return TimeSpan.Zero;
-        return startDate - now;
+        return startDate - today;
     }
 
     public void SetLevelAsComplete(int levelId)
@@ -525,10 +525,10 @@ public class ChallengeManager : Singleton<ChallengeManager>, ILevelManager, ILoa
     public int GetLevelCount(int? packId)
     {
         var challenge = m_challengeDataCache.GetCurrentChallenge();
-        var level = challenge != null ? challenge.boards.Count : 0;
-        if (level == 0)
+        var levelCount = challenge != null ? challenge.boards.Count : 0;
+        if (levelCount == 0)
             Debug.LogError("Challenge Data EMPTY");
-        return level;
+        return levelCount;
     }
 
     public Pack GetPack(int? packId)
