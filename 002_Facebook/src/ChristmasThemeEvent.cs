@@ -10,8 +10,8 @@ public class ChristmasThemeEvent : IAssignThemeEvent
     /// </summary>
     public void Execute()
     {
-        GameObject obj = (GameObject.Instantiate(Resources.Load("Prefabs/ThemeParticles/SnowParticles")) as GameObject);
-        mainParticles = obj.GetComponent<ParticleSystem>();
+        GameObject snowParticles = (GameObject.Instantiate(Resources.Load("Prefabs/ThemeParticles/SnowParticles")) as GameObject);
+        mainParticles = snowParticles.GetComponent<ParticleSystem>();
     }
 
     /// <summary>
