@@ -8,8 +8,8 @@ public static class CollectableExtensions
     /// </summary>
     public static int TotalValue(this List<Collectable> collectables)
     {
-        int count = 0;
-        collectables.ForEach(coll => count += coll.m_value);
-        return count;
+        int total = 0;
+        collectables.ForEach(coll => total += coll.m_value);
+        return total;
     }
 }
