@@ -26,7 +26,7 @@ public class CollectableTextController : MonoBehaviour
 
     private void UpdateText()
     {
-        ChallengeManager challenge = ChallengeManager.Instance;
-        m_text.text = Mathf.Min(challenge.CurrentStamps() + m_cachedStamps, challenge.StampsCap()).ToString();
+        ChallengeManager challengeManager = ChallengeManager.Instance;
+        m_text.text = Mathf.Min(challengeManager.CurrentStamps() + m_cachedStamps, challengeManager.StampsCap()).ToString();
     }
 }
