@@ -262,10 +262,10 @@ public class CreatePuzzleController : MonoBehaviour
 			// consecutive totals always contain a multiple of it.
 			for(int offset = 0; offset < 7; offset++)
 			{
-				var rest = (letterCount + offset) / Mathf.Floor(minSize);
-				if(rest % 1 == 0)
+				var height = (letterCount + offset) / Mathf.Floor(minSize);
+				if(height % 1 == 0)
 				{
-					boardSize.y = rest;
+					boardSize.y = height;
 					boardSize.x = (letterCount + offset) / boardSize.y;
 					break;
 				}
