@@ -129,16 +129,16 @@ public class DynamicLevelDatabase : Singleton<DynamicLevelDatabase>
     /// </summary>
     private float AdjustDifficulty(float difficulty, int ranking)
     {
-        double model = ((float)ranking - (float)DynamicDifficultyModel.GetConfig().BaseSkillLevel) / 1000D;
+        double skillOffset = ((float)ranking - (float)DynamicDifficultyModel.GetConfig().BaseSkillLevel) / 1000D;
 
         double skillDifficulty = difficulty;
-        if (model > 0)
+        if (skillOffset > 0)
         {
-            skillDifficulty *= (1 + model);
+            skillDifficulty *= (1 + skillOffset);
         }
-        else if (model < 0)
+        else if (skillOffset < 0)
         {
-            skillDifficulty /= (1 - model);
+            skillDifficulty /= (1 - skillOffset);
         }
 
         return Mathf.Clamp01((float)skillDifficulty);
@@ -309,10 +309,10 @@ public class DynamicLevelDatabase : Singleton<DynamicLevelDatabase>
             Pack pack = levelSet.Packs[packId];
             for (int levelId = 0; levelId < pack.GetLevelCount(); levelId++)
             {
-                string levelNumber = GlobalLevelId(packId, levelId);
-                if (MappedLevels.ContainsKey(levelNumber))
+                string levelName = GlobalLevelId(packId, levelId);
+                if (MappedLevels.ContainsKey(levelName))
                 {
-                    string hash = (string)MappedLevels[levelNumber];
+                    string hash = (string)MappedLevels[levelName];
                     Level mappedTo = GetLevelWithHash(hash);
                     if (mappedTo != null)
                     {
