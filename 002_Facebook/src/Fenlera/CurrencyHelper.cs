@@ -9,34 +9,34 @@ namespace Fenlera {
 		/// Keys are underscore-separated locales matched exactly and case-sensitively, and values
 		/// are currency codes.
 		/// </summary>
-		private static readonly Dictionary<string, string> symbolsByCode;
+		private static readonly Dictionary<string, string> currencyCodesByLocale;
 
 		static CurrencyHelper() {
-			symbolsByCode = new Dictionary<string, string>();
+			currencyCodesByLocale = new Dictionary<string, string>();
 
 			
-			symbolsByCode.Add("en_US", "USD");
-			symbolsByCode.Add("en_GB", "GBP");
-			symbolsByCode.Add("de_DE", "EUR");
-			symbolsByCode.Add("de_AT", "EUR");
-			symbolsByCode.Add("de_LI", "CHF");
-			symbolsByCode.Add("de_LU", "EUR");
-			symbolsByCode.Add("de_CH", "CHF");
-			symbolsByCode.Add("fr_FR", "EUR");
-			symbolsByCode.Add("es_ES", "EUR");
-			symbolsByCode.Add("it_IT", "EUR");
-			symbolsByCode.Add("it_CH", "CHF");
-			symbolsByCode.Add("en_CA", "CAD");
-			symbolsByCode.Add("fr_CA", "CAD");
-			symbolsByCode.Add("pt_BR", "BRL");
-			symbolsByCode.Add("en_AU", "AUD");
+			currencyCodesByLocale.Add("en_US", "USD");
+			currencyCodesByLocale.Add("en_GB", "GBP");
+			currencyCodesByLocale.Add("de_DE", "EUR");
+			currencyCodesByLocale.Add("de_AT", "EUR");
+			currencyCodesByLocale.Add("de_LI", "CHF");
+			currencyCodesByLocale.Add("de_LU", "EUR");
+			currencyCodesByLocale.Add("de_CH", "CHF");
+			currencyCodesByLocale.Add("fr_FR", "EUR");
+			currencyCodesByLocale.Add("es_ES", "EUR");
+			currencyCodesByLocale.Add("it_IT", "EUR");
+			currencyCodesByLocale.Add("it_CH", "CHF");
+			currencyCodesByLocale.Add("en_CA", "CAD");
+			currencyCodesByLocale.Add("fr_CA", "CAD");
+			currencyCodesByLocale.Add("pt_BR", "BRL");
+			currencyCodesByLocale.Add("en_AU", "AUD");
 		}
 
 		public static string GetCurrencyCode(string locale) {
 			string currencyCode;
 			// An unknown locale logs an exception and returns "N/A" instead of throwing. A null
 			// locale throws from the dictionary lookup.
-			symbolsByCode.TryGetValue(locale, out currencyCode);
+			currencyCodesByLocale.TryGetValue(locale, out currencyCode);
 			if(string.IsNullOrEmpty(currencyCode)) {
 				Debug.LogException(new Exception("Failed to find currency code for locale - " + locale));
 				currencyCode = "N/A";
