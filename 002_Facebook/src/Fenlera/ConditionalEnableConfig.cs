@@ -397,11 +397,11 @@ namespace Fenlera {
             var key = GetKey(id);
             if (PlayerPrefs.HasKey(key))
             {
-                var format = PlayerPrefs.GetString(key);
+                var storedTime = PlayerPrefs.GetString(key);
                 // Round-trips the text written by ScheduleNextRetryTime using the invariant culture
                 // on both sides, so a change of device locale reads the same time. Text that does
                 // not parse counts as no stored time.
-                DateTime.TryParse(format, CultureInfo.InvariantCulture, DateTimeStyles.None, out nextRetryTime);
+                DateTime.TryParse(storedTime, CultureInfo.InvariantCulture, DateTimeStyles.None, out nextRetryTime);
                 nextRetryTime = nextRetryTime.Add(m_intervals[interval].ToTimeSpan());
             }
             return DateTime.Now >= nextRetryTime;
