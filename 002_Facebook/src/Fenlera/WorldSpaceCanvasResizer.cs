@@ -67,7 +67,7 @@ namespace Fenlera
 				// 1080x1920 gives 640x1137.8 with 1.6875 pixels per unit.
 				float height = width * ((float)Screen.height / (float)Screen.width);
 				ResizeCanvas(width, height);
-				float dynamicPixelPerUnit = (float)Screen.width / DefaultWidth;
+				float dynamicPixelPerUnit = Screen.width / DefaultWidth;
 				AddCanvasScaler(dynamicPixelPerUnit);
 			}
 			else
