@@ -106,7 +106,7 @@ public class HeaderController : MonoBehaviour {
         rtrBrainInfo.position = Vector3.zero;
         rtrBrainInfo.sizeDelta = (Vector2)Vector3.zero;
 
-        BrainSizeInfo bsi = (BrainSizeInfo)brainInfoCanvas.GetComponentInChildren<BrainSizeInfo>();
+        BrainSizeInfo bsi = brainInfoCanvas.GetComponentInChildren<BrainSizeInfo>();
         bsi.ShowBrainSizeInfo(previousBrainSize, newBrainSize);
 
 		StartCoroutine("DelayedSwipeOut");
