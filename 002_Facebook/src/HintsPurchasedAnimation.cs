@@ -60,7 +60,7 @@ public class HintsPurchasedAnimation : MonoBehaviour
         _iconImage.sprite = iconSprite;
         // Scales by 200, so 0 hints gives 10 particles, 100 gives 35 and 200 or more gives the cap
         // of 50.
-        float normalizedHintsAmount = Mathf.Clamp01((float)hintsAmount/200f);
+        float normalizedHintsAmount = Mathf.Clamp01(hintsAmount/200f);
         _hintParticlesAmount = Mathf.Max(
                 MinHintParticlesAmount,
                 Mathf.Min(MinHintParticlesAmount + (int)(normalizedHintsAmount*MaxHintParticlesAmount), MaxHintParticlesAmount));
@@ -103,7 +103,7 @@ public class HintsPurchasedAnimation : MonoBehaviour
         // then flies to the target.
         for (int i = 0; i < _hintParticlesAmount; ++i)
         {
-            GameObject hint = Instantiate(_hintPrefab) as GameObject;
+            GameObject hint = Instantiate(_hintPrefab);
             hint.name = string.Format("Hint_{0}", i);
             hint.transform.SetParent(transform, false);
             hint.transform.localEulerAngles = new Vector3(0f, 0f, -20f);
