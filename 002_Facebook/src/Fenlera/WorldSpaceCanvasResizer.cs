@@ -88,12 +88,12 @@ namespace Fenlera
 		protected void AddCanvasScaler(float dynamicPixelsPerUnit)
 		{
 			// An existing scaler is reused, so running this again does not add a duplicate.
-			var newCanvasScaler = GetComponent<CanvasScaler> ();  
-			if (newCanvasScaler == null)
+			var canvasScaler = GetComponent<CanvasScaler> ();  
+			if (canvasScaler == null)
 			{
-				newCanvasScaler = gameObject.AddComponent<CanvasScaler>();
+				canvasScaler = gameObject.AddComponent<CanvasScaler>();
 			}
-			newCanvasScaler.dynamicPixelsPerUnit = dynamicPixelsPerUnit;
+			canvasScaler.dynamicPixelsPerUnit = dynamicPixelsPerUnit;
 		}
 	}
 }
