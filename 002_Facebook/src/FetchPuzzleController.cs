@@ -121,12 +121,12 @@ public class FetchPuzzleController : MonoBehaviour
                             puzzleCodeInputField.image.color = Color.white; 
                         });
 
-                    var snackbarData2 = new SnackbarData()
+                    var errorSnackbarData = new SnackbarData()
                     {
                         message = message,
                         type = SnackbarType.Error
                     };
-                    Singleton<SnackbarManager>.Instance.Show(snackbarData2);
+                    Singleton<SnackbarManager>.Instance.Show(errorSnackbarData);
 
                     // Refocuses the field so the code can be corrected.
                     puzzleCodeInputField.ActivateInputField();
