@@ -14,21 +14,21 @@ public class GrossSpendUsdCondition: IConditionEvaluator
     public bool Evaluate(string operatr, object val)
     {
 
-        double value = Convert.ToDouble(val);
+        double target = Convert.ToDouble(val);
 		
 		switch (operatr ?? string.Empty)
 		{
 		case "=":
 		case "==":
-			return UserProperties.Instance.GrossSpendUsd == value;
+			return UserProperties.Instance.GrossSpendUsd == target;
 		case ">":
-			return UserProperties.Instance.GrossSpendUsd > value;
+			return UserProperties.Instance.GrossSpendUsd > target;
 		case ">=":
-			return UserProperties.Instance.GrossSpendUsd >= value;
+			return UserProperties.Instance.GrossSpendUsd >= target;
 		case "<":
-			return UserProperties.Instance.GrossSpendUsd < value;
+			return UserProperties.Instance.GrossSpendUsd < target;
 		case "<=":
-			return UserProperties.Instance.GrossSpendUsd <= value;
+			return UserProperties.Instance.GrossSpendUsd <= target;
 		default:
 			Debug.LogWarning("[GrossSpendUsd] Invalid operator: " + operatr);
 			return false;
