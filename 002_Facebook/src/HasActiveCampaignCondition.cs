@@ -12,8 +12,8 @@ public class HasActiveCampaignCondition : IConditionEvaluator
     /// </summary>
     public bool Evaluate(string operatr, object value)
     {
-        var val = System.Convert.ToBoolean(value);
-        return CampaignManager.Instance.HasActiveCampaign() == val;
+        var target = System.Convert.ToBoolean(value);
+        return CampaignManager.Instance.HasActiveCampaign() == target;
     }
 
     #endregion
