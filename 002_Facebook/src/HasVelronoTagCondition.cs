@@ -12,8 +12,8 @@ public class HasVelronoTagCondition : IConditionEvaluator
     /// </summary>
     public bool Evaluate(string operatr, object value)
     {
-        string val = System.Convert.ToString(value);
-        return UserMethods.VelronoTags.Contains(val);
+        string tag = System.Convert.ToString(value);
+        return UserMethods.VelronoTags.Contains(tag);
     }
 
     #endregion
