@@ -20,15 +20,15 @@ public class IdsForBusinessModel
 	/// </summary>
 	public List<TorroVel.FacebookIdsForBusiness> GetList()
 	{
-		List<TorroVel.FacebookIdsForBusiness> list = new List<TorroVel.FacebookIdsForBusiness>();
+		List<TorroVel.FacebookIdsForBusiness> idsForBusiness = new List<TorroVel.FacebookIdsForBusiness>();
 		for (int i = 0; i < AppList.Length; i++)
 		{
 			TorroVel.FacebookIdsForBusiness item = new TorroVel.FacebookIdsForBusiness();
 			item.appId = AppList[i].App.Id;
 			item.appScopedUserId = AppList[i].AppScopedUserId;
-			list.Add(item);
+			idsForBusiness.Add(item);
 		}
-		return list;
+		return idsForBusiness;
 	}
 
 	public bool HasScopedId(string id)
