@@ -69,9 +69,9 @@ public class InitialLoader : MonoBehaviour
 
     private void Cleanup()
     {
-        foreach (var obj in m_objectsToDestroy)
+        foreach (var objectToDestroy in m_objectsToDestroy)
         {
-            Destroy(obj);
+            Destroy(objectToDestroy);
         }
 
         // destroy self
