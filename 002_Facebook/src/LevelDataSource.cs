@@ -115,8 +115,8 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 	public Tacticsoft.TableViewCell GetCellForRowInTableView (TableView tableView, int row)
 	{
 		// Cells come from the TableCells pool and go back to it in Recycle.
-		var obj = PoolManager.Pools ["TableCells"].Spawn (levelCellPrefab.transform);
-		var cell = obj.GetComponent<LevelCell> ();
+		var cellTransform = PoolManager.Pools ["TableCells"].Spawn (levelCellPrefab.transform);
+		var cell = cellTransform.GetComponent<LevelCell> ();
 		var level = m_levelManager.GetLevel (m_packId, row);
 		cell.Init (level, row, OnClick);
 		ThemeModel theme = CampaignManager.Instance.DefaultTheme ();
@@ -125,8 +125,8 @@ public class LevelDataSource : MonoBehaviour, ITableViewDataSource, ITableViewRe
 		if (m_levelManager is ChallengeManager && CampaignManager.Instance.HasActiveCampaign ()) {
 			theme = CampaignManager.Instance.CampaignTheme ();
 		}
-		ThemedGroup tg = cell.GetComponent<ThemedGroup>();
-		tg.ApplyTheme (theme);
+		ThemedGroup themedGroup = cell.GetComponent<ThemedGroup>();
+		themedGroup.ApplyTheme (theme);
 		return cell;
 	}
 
