@@ -29,9 +29,9 @@ public class PageIndicatorController : MonoBehaviour {
 		this.pageCount = pageCount;
 		for(int i = 0; i < pageCount; i++)
 		{
-			GameObject IND = new GameObject();
-			RectTransform rectTransform = IND.AddComponent<RectTransform>();
-			Image image = IND.AddComponent<Image>();
+			GameObject indicator = new GameObject();
+			RectTransform rectTransform = indicator.AddComponent<RectTransform>();
+			Image image = indicator.AddComponent<Image>();
 			image.sprite = indicatorSpriteDefault;
 
 			rectTransform.SetParent(this.transform, false);
@@ -40,7 +40,7 @@ public class PageIndicatorController : MonoBehaviour {
 			rectTransform.localPosition = new Vector3(GetOffset(i), 0, 0);
 			rectTransform.sizeDelta = new Vector2(indicatorSize, indicatorSize);
 
-			indicators[i] = IND;
+			indicators[i] = indicator;
 		}
 	}
 
