@@ -20,15 +20,15 @@ public class RandomBoardGenerator {
 			if (word.Length > maxLength) {
 				maxLength = word.Length;
 			}
-			List<String> list;
+			List<String> wordsOfThisSize;
 			if (!wordSizeMap.ContainsKey (word.Length)) {
-				list = new List<String>();
-				wordSizeMap[word.Length] = list;
+				wordsOfThisSize = new List<String>();
+				wordSizeMap[word.Length] = wordsOfThisSize;
 			}
 			else{
-				list = wordSizeMap[word.Length];
+				wordsOfThisSize = wordSizeMap[word.Length];
 			}
-			list.Add (word);
+			wordsOfThisSize.Add (word);
 		}
 
 		System.Random random = new System.Random ();
