@@ -29,8 +29,8 @@ public class PushNotificationsController
 	/// With no saved date, "0" decodes to DateTime.MinValue, giving a very large day count.
 	/// </summary>
 	private static int DaysSinceQuestionAsked() {
-		long temp = Convert.ToInt64(PlayerPrefs.GetString("pushPermissionQuestionDate", "0"));
-		DateTime oldDate = DateTime.FromBinary(temp);
+		long savedBinaryDate = Convert.ToInt64(PlayerPrefs.GetString("pushPermissionQuestionDate", "0"));
+		DateTime oldDate = DateTime.FromBinary(savedBinaryDate);
 		DateTime currentDate = DateTime.Now;
 		
 		return (currentDate-oldDate).Days;
