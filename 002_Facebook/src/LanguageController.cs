@@ -23,12 +23,12 @@ public class LanguageController : MonoBehaviour
     public void SetFlag()
     {
         // The language value is also the sprite name under Resources/Sprites/flags.
-        string languageTexture = Singleton<Localization>.Instance.language.value;
+        string flagName = Singleton<Localization>.Instance.language.value;
 
         var resourcePath = "Sprites/flags/";
-        var loadFlagSprite = Resources.Load<Sprite>(resourcePath + languageTexture);
+        var flagSprite = Resources.Load<Sprite>(resourcePath + flagName);
 
-        flag.sprite = loadFlagSprite;    
+        flag.sprite = flagSprite;    
     }
         
     /// <summary>
