@@ -76,8 +76,8 @@ public class NotificationController : NotificationScheduler {
     public override void UpdateDeviceToken()
     {
         if (this.HasEnabledNotifications && UserMethods.IsLoggedIn) {
-            using (var credentialManager = new AndroidJavaClass("se.meldenix.notifications.PushNotificationTokenService")) {
-                string deviceToken = credentialManager.CallStatic<string>("getToken");
+            using (var tokenService = new AndroidJavaClass("se.meldenix.notifications.PushNotificationTokenService")) {
+                string deviceToken = tokenService.CallStatic<string>("getToken");
                 // An empty default makes any non-empty token count as new on first run.
                 string existing = PlayerPrefs.GetString(TokenKey, string.Empty);
                 // A null or empty token is never registered or stored, so the next call tries
