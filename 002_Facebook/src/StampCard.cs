@@ -69,7 +69,7 @@ public class StampCard : MonoBehaviour
 
 		for (int i = 0; i < slotPoolSize; ++i)
 		{
-			GameObject slotObj = (GameObject)Instantiate(slotPrefab, Vector2.zero, Quaternion.identity);
+			GameObject slotObj = Instantiate(slotPrefab, Vector2.zero, Quaternion.identity);
 			slotObj.transform.localPosition = slotObj.transform.position = Vector2.zero;
 			slotObj.transform.SetParent(stampCardBG.transform, false);
 			slots.Add(slotObj);
@@ -375,14 +375,14 @@ public class StampCard : MonoBehaviour
 		Tween growToTop = stamp.transform.DOScale(new Vector2(1.5f, 1.5f), growTime).SetEase(Ease.InOutSine);
 
 		Tween sizeToTarget = stamp.transform.DOScale(new Vector2(0.6f, 0.6f), placeDuration).SetEase(Ease.InSine);
-		Tween moveToTarget = stamp.transform.DOLocalMove((Vector2)position + localStampOffset, placeDuration).SetEase(Ease.InSine);
+		Tween moveToTarget = stamp.transform.DOLocalMove(position + localStampOffset, placeDuration).SetEase(Ease.InSine);
 
 		Tween cardShake = stampCardBG.transform.DOPunchScale(new Vector3(-0.01f, -0.03f, 0), 0.14f, 10, 0.5f);
 
 		sequence.AppendInterval(delay);
 		sequence.AppendCallback(() =>
 		{
-			((Component)slotScript).gameObject.transform.SetAsLastSibling();
+			slotScript.gameObject.transform.SetAsLastSibling();
 			stamp.transform.SetAsLastSibling();
 		});
 

@@ -87,7 +87,7 @@ public class StampCardSlot : MonoBehaviour
 	{
 		if (particleSystemInstance == null)
 		{
-			particleSystemInstance = (GameObject)Instantiate(particleSystem, Vector2.zero, Quaternion.identity);
+			particleSystemInstance = Instantiate(particleSystem, Vector2.zero, Quaternion.identity);
 			particleSystemInstance.transform.SetParent(transform);
 			particleSystemInstance.transform.position = Vector2.zero;
 			particleSystemInstance.transform.localPosition = Vector2.zero;
