@@ -29,7 +29,7 @@ public class SelectiveGameObjectDestroyer : MonoBehaviourBase {
 			if (delay > 0) {
 				// A positive delay defers removal through Invoke; zero or negative removes at once
 				// inside Awake.
-				Invoke (new System.Action (DoDestroy), delay);
+				Invoke (DoDestroy, delay);
 			}
 			else {
 				DoDestroy ();
