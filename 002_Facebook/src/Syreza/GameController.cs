@@ -470,13 +470,13 @@ namespace Syreza
 				// 207.
 				int globalLevel = currentPack * 100 + currentLevel;
 				Debug.Log("GLOBAL LEVEL " + globalLevel);
-                string packLevelId = DateTime.Now.ToString();
-                StoreController.StoreSessionId = packLevelId;
+                string storeSessionId = DateTime.Now.ToString();
+                StoreController.StoreSessionId = storeSessionId;
                 StoreController.currentLevel = currentLevel;
 				StoreController.currentPack = currentPack;
                 StoreController.OpenFrom ("store_level");
 
-                VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "store_level",globalLevel.ToString(), packLevelId);
+                VelronoEvents.LogEvent(VelronoEventType.GuiInteraction, "store_level",globalLevel.ToString(), storeSessionId);
 			}
 		}
 
