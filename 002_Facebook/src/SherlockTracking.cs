@@ -46,23 +46,23 @@ public class SherlockTracking
     }
     
 
-    public static void TrackLevelEnd(Level levelName, bool success, Dictionary<string, object> customOptions = null)
+    public static void TrackLevelEnd(Level level, bool success, Dictionary<string, object> customOptions = null)
     {
         // Finishing level 12 of packs 7, 13 and 19 fires the matching Adjust milestone events.
-        if (levelName.Id == 12 && levelName.PackId == 7)
+        if (level.Id == 12 && level.PackId == 7)
         {
             TrackingUtils.AdjustFB_MobileTutorialCompletion();
         }
-        else if (levelName.Id == 12 && levelName.PackId == 13)
+        else if (level.Id == 12 && level.PackId == 13)
         {
             TrackingUtils.AdjustFB_MobileCompleteRegistration();
         }
-        else if (levelName.Id == 12 && levelName.PackId == 19)
+        else if (level.Id == 12 && level.PackId == 19)
         {
             TrackingUtils.AdjustFB_MobileLevelAchieved();
         }
 
-        string packName = string.Format("Pack {0}", levelName.PackId);
+        string packName = string.Format("Pack {0}", level.PackId);
         Fabric.Answers.Answers.LogLevelEnd(packName, null, success, customOptions);
     }
 
