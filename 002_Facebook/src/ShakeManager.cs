@@ -41,9 +41,9 @@ public class ShakeManager : MonoBehaviour
             }
             else
             {
-                // Integer Range excludes the max, so num is 2, 3 or 4.
-                int num = UnityEngine.Random.Range(2, 5);
-                alertData.bodyText = loc.GetUpperCaseString("you_seem_angry_" + num);
+                // Integer Range excludes the max, so messageNumber is 2, 3 or 4.
+                int messageNumber = UnityEngine.Random.Range(2, 5);
+                alertData.bodyText = loc.GetUpperCaseString("you_seem_angry_" + messageNumber);
                 PlayerPrefs.SetInt(StopShaking, 1);
             }
 
