@@ -12,8 +12,8 @@ public class SplashController : SplashControllerBase
 		cameraController.NeedUpdates("splash");
 
 		// Moving left by the splash's own width slides it fully off screen.
-		float t = splash.rectTransform.GetRealSizeForRectTransform().x;
-		splash.transform.DOMoveX(splash.transform.position.x - t, 0.75f)
+		float splashWidth = splash.rectTransform.GetRealSizeForRectTransform().x;
+		splash.transform.DOMoveX(splash.transform.position.x - splashWidth, 0.75f)
 			.SetEase(Ease.InOutSine)
 			.OnComplete(() => {
 				Destroy(splash.gameObject);
