@@ -12,10 +12,10 @@ public class Social : SocialManager
 {
     public override void OpenAppStorePage()
     {
-        var os = Environment.Instance;
+        var environment = Environment.Instance;
         var url = string.Empty;
         // Amazon installs open the Amazon store scheme; everything else opens the market scheme.
-        if (os.AndroidInstalledFrom == AndroidStore.Amazon)
+        if (environment.AndroidInstalledFrom == AndroidStore.Amazon)
         {
             url = "amzn://apps/android?p=se.meldenix.wordbrain";
         }
