@@ -72,10 +72,10 @@ namespace Syreza
 		public void SetSpriteOnImage(Image image) {
 			if (ScreenUtils.IsRetina()) {
 				Sprite original = image.sprite;
-				Sprite sprite2 = GetHDSprite (original);
+				Sprite hdSprite = GetHDSprite (original);
 
-				if (sprite2 != null) {
-					image.sprite = sprite2;
+				if (hdSprite != null) {
+					image.sprite = hdSprite;
 
 					// Aspect is preserved only when both anchor pairs coincide, that is, when the
 					// rect has a fixed size rather than stretching with its parent.
@@ -97,12 +97,12 @@ namespace Syreza
 				return null;
 			}
 			
-			Sprite sprite2 = GetHDSprite (sprite);
+			Sprite hdSprite = GetHDSprite (sprite);
 			
-			if (sprite2 == null) {
+			if (hdSprite == null) {
 				return sprite;
 			}
-			return sprite2;
+			return hdSprite;
 		}
 
 		private Sprite GetHDSprite(Sprite sprite) {
@@ -110,7 +110,7 @@ namespace Syreza
 				loadedSprites = new Dictionary<string, Sprite>();
 			}
 
-			Sprite sprite2 = null;
+			Sprite hdSprite = null;
 			// Sprites without a texture, already on an HD texture, or on an unnamed texture are
 			// left alone and the method returns null.
 			if (sprite != null && HDResolutionTexture(sprite.texture) == 0 && sprite.texture.name != string.Empty) {
@@ -119,8 +119,8 @@ namespace Syreza
 					return loadedSprites[key];
 				}
 
-				Texture2D hDTexture = GetHDTexture(sprite.texture.name);
-				if (hDTexture == null) {
+				Texture2D hdTexture = GetHDTexture(sprite.texture.name);
+				if (hdTexture == null) {
 					return null;
 				}
 				
@@ -142,17 +142,17 @@ namespace Syreza
 
 				// The pivot is kept in pixels, while Create takes it normalized to the rect.
 				Vector2 pivot = new Vector2(sprite.pivot.x / sprite.textureRect.width, sprite.pivot.y / sprite.textureRect.height);
-				sprite2 = Sprite.Create (hDTexture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.FullRect, border);
+				hdSprite = Sprite.Create (hdTexture, rect, pivot, pixelsPerUnit, 0, SpriteMeshType.FullRect, border);
 				// The key is the original texture name plus sprite name, so each sprite is built
 				// once and later calls return the cached instance.
-				loadedSprites.Add(key, sprite2);
-				sprite2.name = sprite.name;
+				loadedSprites.Add(key, hdSprite);
+				hdSprite.name = sprite.name;
 				// Renaming the texture with hdSuffix makes HDResolutionTexture report it as
 				// already HD, so passing an HD sprite back in yields null instead of a second
 				// upscale.
-				sprite2.texture.name = sprite.texture.name + hdSuffix;
+				hdSprite.texture.name = sprite.texture.name + hdSuffix;
 			}
-			return sprite2;
+			return hdSprite;
 		}
 
 		private int HDResolutionTexture(Texture2D texture) {
