@@ -32,10 +32,8 @@ public class TrackingUtils {
 
     private static void TrackRevenueAdjust(double amount, string currencyISO) {
         var customEvent = new AdjustEvent(adjustRevenueEventToken);
-        var revenue = amount;
-        var currency = currencyISO;
 
-        customEvent.setRevenue(revenue, currency);
+        customEvent.setRevenue(amount, currencyISO);
         Adjust.trackEvent(customEvent);
     }
 
