@@ -6,15 +6,15 @@ public class ValentineThemeEvent : IAssignThemeEvent
 
     public void Execute()
     {
-        GameObject obj = (GameObject.Instantiate(Resources.Load("Prefabs/Particles/Themes/HeartParticles")) as GameObject);
+        GameObject particlesObject = (GameObject.Instantiate(Resources.Load("Prefabs/Particles/Themes/HeartParticles")) as GameObject);
         // Sets y to -orthographicSize of the main camera, for example -5 for size 5. SetParent
         // with false keeps this as the local position under ScreenSpaceViews.
-        obj.transform.position = new Vector2(0, -Camera.main.orthographicSize);
+        particlesObject.transform.position = new Vector2(0, -Camera.main.orthographicSize);
 
         GameObject screenSpaceViewsObj = GameObject.Find("ScreenSpaceViews");
-        obj.transform.SetParent(screenSpaceViewsObj.transform, false);
+        particlesObject.transform.SetParent(screenSpaceViewsObj.transform, false);
         
-        mainParticles = obj.GetComponent<ParticleSystem>();
+        mainParticles = particlesObject.GetComponent<ParticleSystem>();
     }
 
     public void Deactivate()
