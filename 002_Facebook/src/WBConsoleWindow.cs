@@ -184,9 +184,9 @@ public class WBConsoleWindow : ConsoleWindow {
     /// top. Button 5 gives row (4 / 3) = 1 and column 4 - 3 = 1, so it sits in the middle of the
     /// second row.
     /// </summary>
-    private Rect layoutForButtonNumber(int buttonCount) {
-        int row = (buttonCount - 1) / NumButtonsPerRow;
-        int column = (buttonCount - 1) - (row * NumButtonsPerRow);
+    private Rect layoutForButtonNumber(int buttonNumber) {
+        int row = (buttonNumber - 1) / NumButtonsPerRow;
+        int column = (buttonNumber - 1) - (row * NumButtonsPerRow);
 
         Rect r = new Rect(_buttonWidth * column, 100 + (row * _buttonHeight), _buttonWidth, _buttonHeight);
 
