@@ -36,10 +36,10 @@ namespace WordGenius
 			if( challenges.Length > 0 ){
 				// Challenges rotate by week, in the order LoadAll returns them. An empty folder
 				// returns an empty list.
-				int weekNumber = CurrentWeekNumber()%challenges.Length;
+				int challengeIndex = CurrentWeekNumber()%challenges.Length;
 
-				Challenge c = (Challenge)challenges[weekNumber];	
-				boards = c.GenerateBoards();
+				Challenge challenge = (Challenge)challenges[challengeIndex];	
+				boards = challenge.GenerateBoards();
 			}
 			return boards;
 		}
