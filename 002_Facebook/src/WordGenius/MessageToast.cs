@@ -87,10 +87,10 @@ namespace WordGenius
 			StartCoroutine(ShowAnimation(toastObject));
 		}
 
-		private IEnumerator ShowAnimation(GameObject obj) 
+		private IEnumerator ShowAnimation(GameObject toastObject) 
 		{
 			cameraController.NeedUpdates("Toast");
-			var toast = obj.GetComponent<RectTransform>();
+			var toast = toastObject.GetComponent<RectTransform>();
 
 			// Slides down by the toast's own height from its start position, so it enters from
 			// above the top edge.
@@ -127,7 +127,7 @@ namespace WordGenius
 
 			// Releases the camera before the toast object is destroyed.
 			cameraController.NoUpdates("Toast");
-			Destroy(obj);
+			Destroy(toastObject);
 		}
 	}
 }
