@@ -103,19 +103,19 @@ namespace WordGenius
 			cameraController.NoUpdates("alert-out");
 		}
 
-		private IEnumerator ShowAnimation(GameObject obj)
+		private IEnumerator ShowAnimation(GameObject alertObject)
 		{
 			// Waits one second before the alert appears, so a button pressed in that time runs the
 			// hide path first and destroys the alert, which then never appears.
 			yield return new WaitForSeconds(1);
-			if(obj == null)
+			if(alertObject == null)
 			{
 				yield break;
 			}
 			cameraController.NeedUpdates("alert-in");
 
 			// fade in from 0 to 0.95f alpha
-			var alert = obj.GetComponent<RectTransform>();
+			var alert = alertObject.GetComponent<RectTransform>();
 			if(alert != null)
 			{
 				var canvasGroup = ViewController.activeViewController.GetComponent<CanvasGroup>();
@@ -127,7 +127,7 @@ namespace WordGenius
 
 				var shadeOverlayCanvasGroup = Camera.main.GetComponentInChildren<CanvasGroup>();
 
-				var alertCanvasGroup = obj.GetComponent<CanvasGroup>();
+				var alertCanvasGroup = alertObject.GetComponent<CanvasGroup>();
 
 				// The shade uses fadeDuration while the loop runs for animateInDuration. When
 				// fadeDuration is the shorter one, the shade holds at 0.95 until the loop ends.
