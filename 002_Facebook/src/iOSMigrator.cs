@@ -98,9 +98,9 @@ public class iOSMigrator : MonoBehaviour {
 					PlayerProgress progress = UserProperties.Instance.playerProgress;
 					//Loop hints used, applying them to the player progress object.
 					for(int i = 0; i < hintsUsed.Count; i++) {
-						int position = hintsUsed[i]["wx"].AsInt;
-						Debug.Log("+ + + + hintsused wordIndex = "+position);
-						progress.UseHintOnLevelMigration(pack, level, position, lv.GetWordCount(), lang);
+						int wordIndex = hintsUsed[i]["wx"].AsInt;
+						Debug.Log("+ + + + hintsused wordIndex = "+wordIndex);
+						progress.UseHintOnLevelMigration(pack, level, wordIndex, lv.GetWordCount(), lang);
 					}
 				}
 			}
