@@ -83,8 +83,7 @@ public class UserBehaviour {
     }
     static int GetSubsequentLoginDaysCount()
     {
-        var theDays = PlayerPrefs.GetInt(subsequentLoginDateKey, 0);
-        return theDays;
+        return PlayerPrefs.GetInt(subsequentLoginDateKey, 0);
     }
     private static void IncrementSubsequentLoginDaysCount()
     {
