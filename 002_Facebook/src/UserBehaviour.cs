@@ -4,7 +4,7 @@ using UnityEngine;
 public class UserBehaviour {
 
     private static string lastLaunchDateKey = "playerprefs_LastLaunchDate";
-    private static string subsequentLoginDateKey = "playerprefs_DaysInARow";
+    private static string subsequentLoginDaysKey = "playerprefs_DaysInARow";
     
 
     // TRACKING
@@ -83,15 +83,15 @@ public class UserBehaviour {
     }
     static int GetSubsequentLoginDaysCount()
     {
-        return PlayerPrefs.GetInt(subsequentLoginDateKey, 0);
+        return PlayerPrefs.GetInt(subsequentLoginDaysKey, 0);
     }
     private static void IncrementSubsequentLoginDaysCount()
     {
         var nextDay = GetSubsequentLoginDaysCount() + 1;
-        PlayerPrefs.SetInt(subsequentLoginDateKey, nextDay);
+        PlayerPrefs.SetInt(subsequentLoginDaysKey, nextDay);
     }
     private static void ResetSubsequenLoginDaysCount()
     {
-        PlayerPrefs.SetInt(subsequentLoginDateKey, 0);
+        PlayerPrefs.SetInt(subsequentLoginDaysKey, 0);
     }
 }
