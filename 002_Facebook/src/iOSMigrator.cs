@@ -62,8 +62,8 @@ public class iOSMigrator : MonoBehaviour {
 	/// </summary>
 	private bool PackPlayed (string lang, int pack) {
 		string noData = "noData";
-		string firstPackKey = LevelKey(lang, pack, 1);
-		string stored = PlayerPrefs.GetString(firstPackKey, noData);
+		string firstLevelKey = LevelKey(lang, pack, 1);
+		string stored = PlayerPrefs.GetString(firstLevelKey, noData);
 		return stored != noData;
 	}
 
